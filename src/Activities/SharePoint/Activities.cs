@@ -1,0 +1,708 @@
+using AutoMate.Plugins.SharePoint.Actions;
+using AutoMate.Plugins.SharePoint.Binders;
+using AutoMate.Plugins.SharePoint.Binders.SharePoint;
+using AutoMate.Resources.Plugins.SharePoint;
+
+namespace AutoMate.Plugins.SharePoint.Activities.SharePoint;
+
+/// <summary>
+/// Each activity is found through its attributes: the metadata gives the resource keys for label,
+/// title, category and keywords plus the help topic, and the Activity attribute gives the step id,
+/// the owning action and the binder type. The ids have to remain unique within SharePointAction.
+/// </summary>
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointResumeWorkflow",
+    TitleResource = "ActivityTitleSharePointResumeWorkflow",
+    CategoryResource = "CategoryWorkflow",
+    KeywordsResource = "KeywordsSharePointResumeWorkflow",
+    HelpId = 1005056)]
+[Activity(
+    Id = "resume_workflow",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(ResumeWorkflowBinder))]
+public class ResumeWorkflowActivity : ActivityInfo
+{
+    /// <summary>
+    /// The binder is cast directly to its own type, so the BinderType named in the attribute above
+    /// must stay the same as this cast, or the cast throws when a step is described.
+    /// </summary>
+    public override void DescribeStep(DescribeStepArgs args)
+    {
+        var binder = (ResumeWorkflowBinder)args.Binder;
+        args.Builder.AppendFormat(R.ActivitySDSharePointResumeWorkflow, binder.InstanceID);
+        // The session text is added last so that it trails the workflow summary, as in the other
+        // activities.
+        Utilities.GetSharePointSessionString(binder, args.Builder);
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointStartWorkflow",
+    TitleResource = "ActivityTitleSharePointStartWorkflow",
+    CategoryResource = "CategoryWorkflow",
+    KeywordsResource = "KeywordsSharePointStartWorkflow",
+    HelpId = 1005057)]
+[Activity(
+    Id = "start_workflow",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(StartWorkflowBinder))]
+public class StartWorkflowActivity : ActivityInfo
+{
+    public override void DescribeStep(DescribeStepArgs args)
+    {
+        var binder = (StartWorkflowBinder)args.Binder;
+        args.Builder.AppendFormat(R.ActivitySDSharePointStartWorkflow,
+            binder.WorkflowName,
+            binder.WorkflowType);
+
+        // The list title is appended only for list workflows; for any other workflow type the list
+        // value is left out of the summary even if the binder still holds one.
+        if (binder.WorkflowType == WorkflowType.List)
+            args.Builder.AppendFormat(R.ActivitySDSharePointListTitle, binder.List);
+
+        Utilities.GetSharePointSessionString(binder, args.Builder);
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointGetWorkflowInstances",
+    TitleResource = "ActivityTitleSharePointGetWorkflowInstances",
+    CategoryResource = "CategoryWorkflow",
+    KeywordsResource = "KeywordsSharePointGetWorkflowInstances",
+    HelpId = 1005054)]
+[Activity(
+    Id = "get_workflowinstances",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(GetWorkflowInstancesBinder))]
+public class GetWorkflowInstancesActivity : ActivityInfo
+{
+    public override void DescribeStep(DescribeStepArgs args)
+    {
+        var binder = (GetWorkflowInstancesBinder)args.Binder;
+        args.Builder.AppendFormat(R.ActivitySDSharePointGetWorkflowInstances,
+            binder.Scope,
+            binder.ResultDataset);
+
+        // Only the List and ID scopes add a detail, the list title or the workflow ID; every other
+        // scope ends the summary after the result dataset, so a new scope that needs a detail must
+        // get its own branch here.
+        if (binder.Scope == WorkflowInstanceScope.List)
+            args.Builder.AppendFormat(R.ActivitySDSharePointListTitle, binder.List);
+        else if (binder.Scope == WorkflowInstanceScope.ID)
+            args.Builder.AppendFormat(R.ActivitySDSharePointWorkflowID, binder.WorkflowID);
+
+        Utilities.GetSharePointSessionString(binder, args.Builder);
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointGetWorkflows",
+    TitleResource = "ActivityTitleSharePointGetWorkflows",
+    CategoryResource = "CategoryWorkflow",
+    KeywordsResource = "KeywordsSharePointGetWorkflows",
+    HelpId = 1005055)]
+[Activity(
+    Id = "get_workflows",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(GetWorkflowsBinder))]
+public class GetWorkflowsActivity : ActivityInfo
+{
+    public override void DescribeStep(DescribeStepArgs args)
+    {
+        var binder = (GetWorkflowsBinder)args.Binder;
+        args.Builder.AppendFormat(R.ActivitySDSharePointGetWorkflows,
+            binder.WorkflowType,
+            binder.ResultDataset);
+
+        // As in the start-workflow summary, the list title is added only when the workflow type is
+        // List, so site workflows never mention a list.
+        if (binder.WorkflowType == WorkflowType.List)
+            args.Builder.AppendFormat(R.ActivitySDSharePointListTitle, binder.List);
+
+        Utilities.GetSharePointSessionString(binder, args.Builder);
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointSearchSites",
+    TitleResource = "ActivityTitleSharePointSearchSites",
+    CategoryResource = "CategorySite",
+    KeywordsResource = "KeywordsSharePointSearchSites",
+    HelpId = 1005062)]
+[Activity(
+    Id = "search_sites",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(SearchSitesBinder))]
+public class SearchSitesActivity : ActivityInfo
+{
+    public override void DescribeStep(DescribeStepArgs args)
+    {
+        var binder = (SearchSitesBinder)args.Binder;
+
+        // The query is shown exactly as entered, followed by the dataset that will receive the
+        // matching sites.
+        args.Builder.AppendFormat(R.ActivitySDSharePointSearchSites,
+            binder.Query,
+            binder.ResultDataset);
+
+        Utilities.GetSharePointSessionString(binder, args.Builder);
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointDescribeList",
+    TitleResource = "ActivityTitleSharePointDescribeList",
+    CategoryResource = "CategoryList",
+    KeywordsResource = "KeywordsSharePointDescribeList",
+    HelpId = 1005120)]
+[Activity(
+    Id = "describe_list",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(DescribeListBinder))]
+public class DescribeListActivity : ActivityInfo
+{
+    /// <summary>
+    /// Unlike the workflow and site activities, which read a typed binder through DescribeStep,
+    /// this one and those below build their summary from the raw step parameters by attribute name,
+    /// so a renamed attribute shows up here as a missing value rather than a compile error.
+    /// </summary>
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string resultDataset = p.GetString("RESULTDATASET");
+        string list = p.GetString("LIST");
+
+        builder.Append(string.Format(R.ActivitySDSharePointDescribeList, list, resultDataset));
+        // The session suffix is always appended after the main sentence, so every summary ends by
+        // naming the session the step runs on.
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointDownloadAttachment",
+    TitleResource = "ActivityTitleSharePointDownloadAttachment",
+    CategoryResource = "CategoryAttachment",
+    KeywordsResource = "KeywordsSharePointDownloadAttachment",
+    HelpId = 1005122)]
+[Activity(
+    Id = "download_attachment",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(DownloadAttachmentBinder))]
+public class DownloadAttachmentActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string title = p.GetString("TITLE");
+        string id = p.GetString("ID");
+        string attachment = p.GetString("ATTACHMENT");
+        string destination = p.GetString("DESTINATION");
+
+        // The argument order is attachment, destination, item ID, list title, and it must stay
+        // aligned with the placeholders in the resource string; swapping any two puts wrong values
+        // in the sentence with no error.
+        builder.Append(string.Format(R.ActivitySDSharePointDownloadAttachment,
+            attachment,
+            destination,
+            id,
+            title));
+
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointDeleteAttachment",
+    TitleResource = "ActivityTitleSharePointDeleteAttachment",
+    CategoryResource = "CategoryAttachment",
+    KeywordsResource = "KeywordsSharePointDeleteAttachment",
+    HelpId = 1005113)]
+[Activity(
+    Id = "delete_attachment",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(DeleteAttachmentBinder))]
+public class DeleteAttachmentActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string title = p.GetString("TITLE");
+        string id = p.GetString("ID");
+        string attachment = p.GetString("ATTACHMENT");
+
+        // The placeholders in the resource string expect attachment, item ID, then list title, in
+        // this order.
+        builder.Append(string.Format(R.ActivitySDSharePointDeleteAttachment,
+            attachment,
+            id,
+            title));
+
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointAddAttachment",
+    TitleResource = "ActivityTitleSharePointAddAttachment",
+    CategoryResource = "CategoryAttachment",
+    KeywordsResource = "KeywordsSharePointAddAttachment",
+    HelpId = 1005101)]
+[Activity(
+    Id = "add_attachment",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(AddAttachmentBinder))]
+public class AddAttachmentActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string title = p.GetString("TITLE");
+        string id = p.GetString("ID");
+        string attachment = p.GetString("ATTACHMENT");
+
+        // The argument order attachment, item ID, list title matches the delete-attachment summary
+        // and has to follow the resource string's placeholders.
+        builder.Append(string.Format(R.ActivitySDSharePointAddAttachment,
+            attachment,
+            id,
+            title));
+
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointGetAttachments",
+    TitleResource = "ActivityTitleSharePointGetAttachments",
+    CategoryResource = "CategoryAttachment",
+    KeywordsResource = "KeywordsSharePointGetAttachments",
+    HelpId = 1005125)]
+[Activity(
+    Id = "get_attachments",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(GetAttachmentsBinder))]
+public class GetAttachmentsActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string title = p.GetString("TITLE");
+        string id = p.GetString("ID");
+        string resultDataset = p.GetString("RESULTDATASET");
+
+        // Here the item ID comes before the list title and the result dataset comes last, which
+        // differs from the other attachment summaries, so the resource string's placeholders must
+        // be ordered the same way.
+        builder.Append(string.Format(R.ActivitySDSharePointGetAttachments,
+            id,
+            title,
+            resultDataset));
+
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointGetRoles",
+    TitleResource = "ActivityTitleSharePointGetRoles",
+    CategoryResource = "CategoryRole",
+    KeywordsResource = "KeywordsSharePointGetRoles",
+    HelpId = 1005131)]
+[Activity(
+    Id = "get_roles",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(GetRolesBinder))]
+public class GetRolesActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string resultDataset = p.GetString("RESULTDATASET");
+
+        builder.Append(string.Format(R.ActivitySDSharePointGetRoles,
+            resultDataset));
+
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+/// <summary>
+/// CreatesSession marks this as the only activity in this file that opens a session; the steps that
+/// follow refer to it by name.
+/// </summary>
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointCreateSession",
+    TitleResource = "ActivityTitleSharePointCreateSession",
+    CategoryResource = "CategorySession",
+    KeywordsResource = "KeywordsSharePointCreateSession",
+    CreatesSession = true,
+    HelpId = 1005111)]
+[Activity(
+    Id = "create_session",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(CreateSessionBinder))]
+public class CreateSessionActivity : ActivityInfo
+{
+    /// <summary>
+    /// Creating a session is the one summary that names the session at the front instead of through
+    /// the shared suffix, because this step defines the session rather than using one.
+    /// </summary>
+    public override string GetStepDescription(AmlParam p)
+    {
+        string name = Action.GetSessionName(p);
+
+        // The SITE value is shown as given; no check is made that it is present.
+        return string.Format(R.ActivitySDSharePointCreateSession, name, p.GetString("SITE"));
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointEndSession",
+    TitleResource = "ActivityTitleSharePointEndSession",
+    CategoryResource = "CategorySession",
+    KeywordsResource = "KeywordsSharePointEndSession",
+    HelpId = 1005124)]
+[Activity(
+    Id = "end_session",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(EndSessionBinder))]
+public class EndSessionActivity : ActivityInfo
+{
+    /// <summary>
+    /// Ending a session names the session directly and does not add the suffix, since the suffix
+    /// would only repeat the same name.
+    /// </summary>
+    public override string GetStepDescription(AmlParam p)
+    {
+        string name = Action.GetSessionName(p);
+
+        return string.Format(R.ActivitySDSharePointEndSession, name);
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointGetFiles",
+    TitleResource = "ActivityTitleSharePointGetFiles",
+    CategoryResource = "CategoryDocument",
+    KeywordsResource = "KeywordsSharePointGetFiles",
+    HelpId = 1005126)]
+[Activity(
+    Id = "get_files",
+    BelongsTo = typeof(SharePointAction),
+    DefaultAttribute = "QUERY",
+    BinderType = typeof(GetFilesBinder))]
+public class GetFilesActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string resultDataset = p.GetString("RESULTDATASET");
+        string library = p.GetString("LIBRARY");
+
+        // Library is shown first and the result dataset second, the same layout the folder listing
+        // uses.
+        builder.Append(string.Format(R.ActivitySDSharePointGetFiles, library, resultDataset));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointDeleteFile",
+    TitleResource = "ActivityTitleSharePointDeleteFile",
+    CategoryResource = "CategoryDocument",
+    KeywordsResource = "KeywordsSharePointDeleteFile",
+    HelpId = 1005114)]
+[Activity(
+    Id = "delete_file",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(DeleteFileBinder))]
+public class DeleteFileActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string url = p.GetString("URL");
+
+        builder.Append(string.Format(R.ActivitySDSharePointDeleteFile, url));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointCheckIn",
+    TitleResource = "ActivityTitleSharePointCheckIn",
+    CategoryResource = "CategoryDocument",
+    KeywordsResource = "KeywordsSharePointCheckIn",
+    HelpId = 1005104)]
+[Activity(
+    Id = "checkin",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(CheckInBinder))]
+public class CheckInActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string source = p.GetString("SOURCE");
+        string url = p.GetString("URL");
+
+        // SOURCE is read above but is not passed to the format, so the check-in summary names only
+        // the URL; the format string takes a single argument.
+        builder.Append(string.Format(R.ActivitySDSharePointCheckIn1, url));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointCheckOut",
+    TitleResource = "ActivityTitleSharePointCheckOut",
+    CategoryResource = "CategoryDocument",
+    KeywordsResource = "KeywordsSharePointCheckOut",
+    HelpId = 1005105)]
+[Activity(
+    Id = "checkout",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(CheckOutBinder))]
+public class CheckOutActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string url = p.GetString("URL");
+
+        builder.Append(string.Format(R.ActivitySDSharePointCheckOut, url));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointUndoCheckOut",
+    TitleResource = "ActivityTitleSharePointUndoCheckOut",
+    CategoryResource = "CategoryDocument",
+    KeywordsResource = "KeywordsSharePointUndoCheckOut",
+    HelpId = 1005121)]
+[Activity(
+    Id = "discard_checkout",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(UndoCheckOutBinder))]
+public class UndoCheckOutActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string url = p.GetString("URL");
+
+        builder.Append(string.Format(R.ActivitySDSharePointUndoCheckOut, url));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointCopyFile",
+    TitleResource = "ActivityTitleSharePointCopyFile",
+    CategoryResource = "CategoryDocument",
+    KeywordsResource = "KeywordsSharePointCopyFile",
+    HelpId = 1005106)]
+[Activity(
+    Id = "copy_file",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(CopyFileBinder))]
+public class CopyFileActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string url = p.GetString("URL");
+        string destination = p.GetString("DESTINATION");
+
+        builder.Append(string.Format(R.ActivitySDSharePointCopyFile, url, destination));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointMoveFile",
+    TitleResource = "ActivityTitleSharePointMoveFile",
+    CategoryResource = "CategoryDocument",
+    KeywordsResource = "KeywordsSharePointMoveFile",
+    HelpId = 1005135)]
+[Activity(
+    Id = "move_file",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(MoveFileBinder))]
+public class MoveFileActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string url = p.GetString("URL");
+        string destination = p.GetString("DESTINATION");
+
+        builder.Append(string.Format(R.ActivitySDSharePointMoveFile, url, destination));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointGetFolders",
+    TitleResource = "ActivityTitleSharePointGetFolders",
+    CategoryResource = "CategoryFolder",
+    KeywordsResource = "KeywordsSharePointGetFolders",
+    HelpId = 1005127)]
+[Activity(
+    Id = "get_folders",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(GetFoldersBinder))]
+public class GetFoldersActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string resultDataset = p.GetString("RESULTDATASET");
+        string library = p.GetString("LIBRARY");
+
+        builder.Append(string.Format(R.ActivitySDSharePointGetFolders, library, resultDataset));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointCreateFolder",
+    TitleResource = "ActivityTitleSharePointCreateFolder",
+    CategoryResource = "CategoryFolder",
+    KeywordsResource = "KeywordsSharePointCreateFolder",
+    HelpId = 1005107)]
+[Activity(
+    Id = "create_folder",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(CreateFolderBinder))]
+public class CreateFolderActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        // URL is read but not passed to the format; the summary is built from the folder name and
+        // the library alone, in that order.
+        string url = p.GetString("URL");
+        string folderName = p.GetString("FOLDER");
+        string library = p.GetString("LIBRARY");
+
+        builder.Append(string.Format(R.ActivitySDSharePointCreateFolder, folderName, library));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointDeleteFolder",
+    TitleResource = "ActivityTitleSharePointDeleteFolder",
+    CategoryResource = "CategoryFolder",
+    KeywordsResource = "KeywordsSharePointDeleteFolder",
+    HelpId = 1005115)]
+[Activity(
+    Id = "delete_folder",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(DeleteFolderBinder))]
+public class DeleteFolderActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string folderName = p.GetString("FOLDER");
+
+        builder.Append(string.Format(R.ActivitySDSharePointDeleteFolder, folderName));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointRenameFolder",
+    TitleResource = "ActivityTitleSharePointRenameFolder",
+    CategoryResource = "CategoryFolder",
+    KeywordsResource = "KeywordsSharePointRenameFolder",
+    HelpId = 1005139)]
+[Activity(
+    Id = "rename_folder",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(RenameFolderBinder))]
+public class RenameFolderActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string newName = p.GetString("NEWNAME");
+        string folderName = p.GetString("FOLDER");
+        string library = p.GetString("LIBRARY");
+
+        // Placeholder order is the current folder name, the new name, then the library.
+        builder.Append(string.Format(R.ActivitySDSharePointRenameFolder, folderName, newName, library));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointGetLists",
+    TitleResource = "ActivityTitleSharePointGetLists",
+    CategoryResource = "CategoryList",
+    KeywordsResource = "KeywordsSharePointGetLists",
+    HelpId = 1005130)]
+[Activity(
+    Id = "get_lists",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(GetListsBinder))]
+public class GetListsActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        var builder = new System.Text.StringBuilder();
+        string resultDataset = p.GetString("RESULTDATASET");
+
+        builder.Append(string.Format(R.ActivitySDSharePointGetLists, resultDataset));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}
+
+[ActivityMetadata(ResourceClass = typeof(R),
+    LabelResource = "ActivityLabelSharePointCreateList",
+    TitleResource = "ActivityTitleSharePointCreateList",
+    CategoryResource = "CategoryList",
+    KeywordsResource = "KeywordsSharePointCreateList",
+    HelpId = 1005109)]
+[Activity(
+    Id = "create_list",
+    BelongsTo = typeof(SharePointAction),
+    BinderType = typeof(CreateListBinder))]
+public class CreateListActivity : ActivityInfo
+{
+    public override string GetStepDescription(AmlParam p)
+    {
+        string list = p.GetString("LIST");
+        // When TEMPLATETYPE is absent the summary shows "GenericList", so a step saved without a
+        // template still reads as a complete sentence; a present but empty value is shown as it is
+        // and does not fall back.
+        string templateType = p.Has("TEMPLATETYPE") ? p.GetString("TEMPLATETYPE") : "GenericList";
+
+        var builder = new System.Text.StringBuilder();
+        builder.Append(string.Format(R.ActivitySDSharePointCreateList, list, templateType));
+        builder.Append(Utilities.GetSessionString(p, Action));
+        return builder.ToString();
+    }
+}

@@ -1,0 +1,33 @@
+using AutoMate.Plugins.SharePoint.Actions;
+using AutoMate.Plugins.SharePoint.Binders.SharePoint;
+using AutoMate.Resources.Plugins.SharePoint;
+
+namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
+{
+	/// <summary>
+	/// The resource keys and the Id "update_list" are plain strings, so a misspelling compiles but
+	/// does not match. The binder type is given here, next to the Id.
+	/// </summary>
+	[ActivityMetadata(ResourceClass = typeof(R), LabelResource = "ActivityLabelSharePointUpdateList", TitleResource = "ActivityTitleSharePointUpdateList", CategoryResource = "CategoryList", KeywordsResource = "KeywordsSharePointUpdateList", HelpId = 1005141)]
+	[Activity(Id = "update_list", BelongsTo = typeof(SharePointAction), BinderType = typeof(UpdateListBinder))]
+	public class UpdateListActivity : ActivityInfo
+	{
+		/// <summary>
+		/// Get description for update list activity.
+		/// </summary>
+		/// <param name="p">activity parameters</param>
+		/// <returns>return description</returns>
+		public override string GetStepDescription(AmlParam p)
+		{
+			string list = p.GetString(Parameters.ParamList);
+
+			System.Text.StringBuilder description = new System.Text.StringBuilder();
+			// Only the list name is formatted in, as {0}. The session part follows with no
+			// separator added here, so any spacing must come from the resource or the helper.
+			description.Append(string.Format(R.ActivitySDSharePointUpdateList, list));
+			description.Append(Utilities.GetSessionString(p, Action));
+
+			return description.ToString();
+		}
+	}
+}

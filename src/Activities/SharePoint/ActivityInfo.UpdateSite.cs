@@ -1,0 +1,33 @@
+using AutoMate.Plugins.SharePoint.Actions;
+using AutoMate.Plugins.SharePoint.Binders.SharePoint;
+using AutoMate.Resources.Plugins.SharePoint;
+
+namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
+{
+	/// <summary>
+	/// The Id "update_site" and the resource keys are string lookups that the compiler does not
+	/// check.
+	/// </summary>
+	[ActivityMetadata(ResourceClass = typeof(R), LabelResource = "ActivityLabelSharePointUpdateSite", TitleResource = "ActivityTitleSharePointUpdateSite", CategoryResource = "CategorySite", KeywordsResource = "KeywordsSharePointUpdateSite", HelpId = 1005144)]
+	[Activity(Id = "update_site", BelongsTo = typeof(SharePointAction), BinderType = typeof(UpdateSiteBinder))]
+	public class UpdateSiteActivity : ActivityInfo
+	{
+		/// <summary>
+		/// Get description for Update Site activity.
+		/// </summary>
+		/// <param name="p">activity parameters</param>
+		/// <returns>return description</returns>
+		public override string GetStepDescription(AmlParam p)
+		{
+			string url = p.GetString(Parameters.ParamUrl);
+
+			System.Text.StringBuilder description = new System.Text.StringBuilder();
+			// Only the URL is shown, at {0}. Which properties change is not part of the summary.
+			// The session text follows.
+			description.Append(string.Format(R.ActivitySDSharePointUpdateSite, url));
+			description.Append(Utilities.GetSessionString(p, Action));
+
+			return description.ToString();
+		}
+	}
+}
