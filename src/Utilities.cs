@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Text;
 
 using Microsoft.SharePoint.Client;
 
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
+using AutoMate.Plugins.SharePoint.Client;
+using AutoMate.Plugins.SharePoint.Constructs;
+using AutoMate.Plugins.SharePoint.Core;
+using AutoMate.Plugins.Types;
 
 using AutoMate.Utilities.v11;
 
@@ -150,6 +155,124 @@ namespace AutoMate.Plugins.SharePoint
             {
                 stringBuilder.AppendFormat(AutoMate_Resources.ActivitySDSharePoint_SESSION, binder.SessionName);
             }
+        }
+
+        /// <summary>
+        /// Builds the connection settings of a session from its binder; create_session keeps them
+        /// under the session name, and a step with its own settings connects with them directly.
+        /// </summary>
+        internal static ServerConstruct CreateServerConstruct(CreateSessionBinder binder)
+        {
+            var server = new ServerConstruct
+            {
+                SiteURL = binder.RSiteUrl,
+                Version = binder.ServerVersion,
+                AuthenticationMode = binder.AuthType,
+                SPOAuthMode = binder.SPOAuthMode,
+                AzureEnvironment = binder.AzureEnv,
+                ClientId = binder.ClientId,
+                ClientSecret = binder.ClientSecret,
+                AADClientId = binder.AADClientId,
+                AADTenantId = binder.AADTenantId,
+                AADCertificate = binder.AADCertificate,
+                AADCertificatePassword = binder.AADCertificatePassword,
+                Username = binder.UserName,
+                Password = binder.UserPassword,
+                DomainName = binder.Domain,
+                IgnoreServerCertificate = binder.IgnoreServerCertificate,
+                Certificate = binder.Certificate,
+                Timeout = GenericBinder.GetInt(CreateSessionBinder.PTimeout, binder.Timeout),
+                Proxy = new ProxyConstruct { Type = binder.ProxyType }
+            };
+
+            // Only these modes sign in with a user name and password.
+            if ((binder.ServerVersion == ServerType.SharePoint2010 && (binder.ObjAuthMode == ObjectModelAuthMode.Basic || binder.ObjAuthMode == ObjectModelAuthMode.Form)) ||
+                (binder.ServerVersion == ServerType.SharePointOnline && binder.SPOAuthMode == SharePointOnlineAuthMode.Default) ||
+                (binder.ServerVersion == ServerType.SharePoint2007 && binder.WebAuthMode != WebServiceAuthMode.None))
+            {
+                server.Username = binder.RUserName;
+                server.Password = binder.RUserPassword;
+            }
+
+            if (binder.ProxyType == ProxyType.Http)
+            {
+                server.Proxy.Server = binder.RProxyServer;
+                server.Proxy.Port = GenericBinder.GetInt(CreateSessionBinder.PProxyPort, binder.ProxyPort);
+                server.Proxy.Username = binder.ProxyUser;
+                server.Proxy.Password = binder.ProxyPassword;
+            }
+            return server;
+        }
+
+        /// <summary>
+        /// Gets the client that reaches a server of the session's version.
+        /// </summary>
+        internal static ISharePoint CreateClient(ServerConstruct server)
+        {
+            return new ObjectModelClient(server);
+        }
+
+        /// <summary>
+        /// Gets the SharePoint client of a session step: the session kept under its name, or, for
+        /// a step with its own connection settings, one built from them.
+        /// </summary>
+        internal static ISharePoint GetSharePoint(SessionControlBinder binder, IContext context)
+        {
+            if (binder.ProviderType == Actions.Provider.Custom)
+                return CreateClient(CreateServerConstruct(binder));
+
+            if (!(context.GetSession(binder.SessionName) is ServerConstruct server))
+                throw new ActivityException(SharePointError.ConnectionFailed, AutoMate_Resources.ErrorConnectionFailed);
+            return CreateClient(server);
+        }
+
+        /// <summary>
+        /// Runs a call on the step's SharePoint client. A failure becomes an ActivityException: a
+        /// refused sign-in is UnAuthorized, an unreachable server ConnectionFailed, anything else
+        /// the given error.
+        /// </summary>
+        internal static T Invoke<T>(SessionControlBinder binder, IContext context, Func<ISharePoint, T> call, SharePointError error = SharePointError.SPError)
+        {
+            try
+            {
+                return call(GetSharePoint(binder, context));
+            }
+            catch (Exception e) when (!(e is AutoMateException))
+            {
+                throw ToActivityException(e, error);
+            }
+        }
+
+        internal static void Invoke(SessionControlBinder binder, IContext context, Action<ISharePoint> call, SharePointError error = SharePointError.SPError)
+        {
+            Invoke(binder, context, sharePoint => { call(sharePoint); return true; }, error);
+        }
+
+        internal static ActivityException ToActivityException(Exception e, SharePointError error)
+        {
+            if (e is WebException webException)
+            {
+                bool refused = (webException.Response as HttpWebResponse)?.StatusCode == HttpStatusCode.Unauthorized;
+                return new ActivityException(refused ? SharePointError.UnAuthorized : SharePointError.ConnectionFailed, e.Message, e);
+            }
+            return new ActivityException(error, e.Message, e);
+        }
+
+        /// <summary>
+        /// Puts the rows into the named dataset, one column for each property.
+        /// </summary>
+        internal static void SetDataset<T>(IContext context, string name, IEnumerable<T> rows)
+        {
+            context.SetDataset(name, DataSet.FromObjects(rows));
+        }
+
+        /// <summary>
+        /// Turns a three-state choice into the "yes" or "no" the clients read; DoesNotMatter
+        /// leaves the setting out.
+        /// </summary>
+        internal static string ToYesNo(BoolFilter filter)
+        {
+            return filter == BoolFilter.DoesNotMatter ? null : filter == BoolFilter.Yes ? "yes" : "no";
         }
     }
 }

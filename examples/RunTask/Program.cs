@@ -1,10 +1,13 @@
-// Does the host's part of a task: runs an AML task file against the SharePoint plug-in.
-// Usage: RunTask <task file>
+// Does the host's part of a task: runs an AML task file against the SharePoint plug-in, on the
+// SharePoint stand-in started for the site URL and account given on the command line.
+// Usage: RunTask <task file> <site url> <user name> <password>
 using System;
 using System.Linq;
 using AutoMate.Core;
 using AutoMate.Core.Actions;
+using AutoMate.Plugins;
 using AutoMate.Plugins.SharePoint.Actions;
+using SharePointStandIn;
 
 namespace RunTask
 {
@@ -12,18 +15,31 @@ namespace RunTask
     {
         private static int Main(string[] args)
         {
-            if (args.Length < 1)
+            if (args.Length < 4)
             {
-                Console.Error.WriteLine("usage: RunTask <task file>");
+                Console.Error.WriteLine("usage: RunTask <task file> <site url> <user name> <password>");
                 return 2;
             }
-            var action = ActionCatalog.Load(typeof(SharePointAction).Assembly).Single();
-            var runner = new TaskRunner(action);
-            int step = 0;
-            foreach (var p in runner.ReadSteps(args[0]))
+            using (Farm.Start(args[1], args[2], args[3]))
             {
-                var result = runner.Describe(p);
-                Console.WriteLine("{0}. {1}", ++step, result.Description);
+                var runner = new TaskRunner(ActionCatalog.Load(typeof(SharePointAction).Assembly).Single());
+                int step = 0;
+                foreach (var result in runner.RunTask(args[0]))
+                {
+                    Console.WriteLine("{0}. {1}", ++step, result.Description);
+                    foreach (var dataset in result.Datasets)
+                    {
+                        Console.WriteLine("   dataset '{0}', {1} row(s): {2}", dataset.Key, dataset.Value.Rows.Count, string.Join(" | ", dataset.Value.Columns));
+                        foreach (var row in dataset.Value.Rows)
+                            Console.WriteLine("     {0}", string.Join(" | ", row.Values));
+                    }
+                    foreach (var variable in result.Variables)
+                        Console.WriteLine("   variable '{0}' = {1}", variable.Key, variable.Value);
+                    if (result.Error is ActivityException failure)
+                        Console.WriteLine("   error {0}: {1}", failure.Code, failure.Message);
+                    else if (result.Error != null)
+                        Console.WriteLine("   error: {0}", result.Error.Message);
+                }
             }
             return 0;
         }

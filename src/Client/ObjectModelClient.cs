@@ -200,9 +200,9 @@ namespace AutoMate.Plugins.SharePoint.Client
                 ListCreationInformation creationInfo = new ListCreationInformation();
                 creationInfo.Title = spList.Title;
                 creationInfo.Description = spList.Description;
-                QuickLaunchOptions quickLaunch = Utilities.v11.StringUtilities.StringToEnum(spList.QuickLaunch, QuickLaunchOptions.DefaultValue);
+                QuickLaunchOptions quickLaunch = StringUtilities.StringToEnum(spList.QuickLaunch, QuickLaunchOptions.DefaultValue);
                 creationInfo.QuickLaunchOption = quickLaunch;
-                ListTemplateType listTemplateType = Utilities.v11.StringUtilities.StringToEnum(spList.BaseTemplate, ListTemplateType.GenericList);
+                ListTemplateType listTemplateType = StringUtilities.StringToEnum(spList.BaseTemplate, ListTemplateType.GenericList);
                 creationInfo.TemplateType = (int)listTemplateType;
 
                 List list = oWebsite.Lists.Add(creationInfo);
@@ -525,7 +525,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                         var fSObjType = listItem["FSObjType"] as string;
                         if (!string.IsNullOrWhiteSpace(fSObjType))
                         {
-                            fileCr.Type = Convert.ToInt32(fSObjType);
+                            fileCr.Type = (ItemType)Convert.ToInt32(fSObjType);
                         }
 
                         fileCrList.Add(fileCr);
@@ -882,7 +882,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                 if (!string.IsNullOrWhiteSpace(localFile))
                     UploadFile(localFile, serverRelativeUrl, true);
                 var file = clientContext.Web.GetFileByServerRelativeUrl(serverRelativeUrl);
-                CheckinType checkIn = Utilities.v11.StringUtilities.StringToEnum(checkInType, CheckinType.MinorCheckIn);              
+                CheckinType checkIn = StringUtilities.StringToEnum(checkInType, CheckinType.MinorCheckIn);              
                 file.CheckIn(comment, checkIn);
                 clientContext.ExecuteQuery();
             }
@@ -983,6 +983,20 @@ namespace AutoMate.Plugins.SharePoint.Client
                 Web oWebsite = clientContext.Web;
                 Folder folder = oWebsite.GetFolderByServerRelativeUrl(serverRelativeUrl);
                 folder.DeleteObject();
+                clientContext.ExecuteQuery();
+            }
+        }
+        public void RenameFolder(string title, string folderName, string newName, string parentFolderUrl)
+        {
+            using (var clientContext = InvokeCreateClientContext())
+            {
+                Web oWebsite = clientContext.Web;
+                List oList = oWebsite.Lists.GetByTitle(title);
+                Folder parentFolder = string.IsNullOrEmpty(parentFolderUrl) ? oList.RootFolder : oWebsite.GetFolderByServerRelativeUrl(parentFolderUrl);
+                Folder folder = parentFolder.Folders.GetByUrl(folderName);
+                ListItem folderItem = folder.ListItemAllFields;
+                folderItem["FileLeafRef"] = newName;
+                folderItem.Update();
                 clientContext.ExecuteQuery();
             }
         }
@@ -1469,7 +1483,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                 var permissions = role.Permissions.Split(',');
                 foreach(var permission in permissions)
                 {
-                    var perm = Utilities.v11.StringUtilities.StringToEnum(permission.Trim(), PermissionKind.ViewListItems);
+                    var perm = StringUtilities.StringToEnum(permission.Trim(), PermissionKind.ViewListItems);
                     if (!basePermission.Has(perm))
                         basePermission.Set(perm);
                 }
@@ -1513,7 +1527,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                     var permissions = role.Permissions.Split(',');
                     foreach (var permission in permissions)
                     {
-                        var perm = Utilities.v11.StringUtilities.StringToEnum(permission.Trim(), PermissionKind.ViewListItems);
+                        var perm = StringUtilities.StringToEnum(permission.Trim(), PermissionKind.ViewListItems);
                         if (!basePermission.Has(perm))
                             basePermission.Set(perm);
                     }
@@ -1719,7 +1733,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                     foreach (var col in viewConstruct.ViewFields.Split(','))
                        view.ViewFields.Add(col);
                 }
-                if (viewConstruct.IsDefaultView != Actions.BoolFilter.None)
+                if (viewConstruct.IsDefaultView != Actions.BoolFilter.DoesNotMatter)
                 {
                     if (viewConstruct.IsDefaultView == Actions.BoolFilter.Yes)
                         view.DefaultView = true;

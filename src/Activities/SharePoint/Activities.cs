@@ -2,6 +2,8 @@ using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System.Linq;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint;
 
@@ -177,6 +179,12 @@ public class DescribeListActivity : ActivityInfo
         // naming the session the step runs on.
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
+    }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (DescribeListBinder)binder;
+        Utilities.SetDataset(context, settings.RDataset, Utilities.Invoke(settings, context, sharePoint => sharePoint.DescribeList(settings.RList), SharePointError.WrongTitle));
     }
 }
 
@@ -361,6 +369,25 @@ public class CreateSessionActivity : ActivityInfo
         // The SITE value is shown as given; no check is made that it is present.
         return string.Format(R.ActivitySDSharePointCreateSession, name, p.GetString("SITE"));
     }
+
+    /// <summary>
+    /// Signs in with the step's connection settings and keeps them under the session name for the
+    /// steps that follow.
+    /// </summary>
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (CreateSessionBinder)binder;
+        var server = Utilities.CreateServerConstruct(settings);
+        try
+        {
+            Utilities.CreateClient(server).ValidateSessionAuthentication();
+        }
+        catch (System.Exception e) when (!(e is AutoMateException))
+        {
+            throw Utilities.ToActivityException(e, SharePointError.ConnectionFailed);
+        }
+        context.SetSession(settings.SessionName, server);
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -384,6 +411,11 @@ public class EndSessionActivity : ActivityInfo
         string name = Action.GetSessionName(p);
 
         return string.Format(R.ActivitySDSharePointEndSession, name);
+    }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        context.RemoveSession(((EndSessionBinder)binder).SessionName);
     }
 }
 
@@ -678,6 +710,12 @@ public class GetListsActivity : ActivityInfo
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
     }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (GetListsBinder)binder;
+        Utilities.SetDataset(context, settings.RDataset, Utilities.Invoke(settings, context, sharePoint => sharePoint.GetLists()));
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -704,5 +742,27 @@ public class CreateListActivity : ActivityInfo
         builder.Append(string.Format(R.ActivitySDSharePointCreateList, list, templateType));
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
+    }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (CreateListBinder)binder;
+        var list = new ListConstruct
+        {
+            Title = settings.RList,
+            Description = settings.Description,
+            BaseTemplate = settings.TemplateType.ToString(),
+            QuickLaunch = settings.LaunchOption.ToString(),
+            Fields = settings.FieldList.ToList(),
+            EnableAttachments = settings.EnableAttachments ? "yes" : "no",
+            EnableFolderCreation = settings.EnableFolderCreate ? "yes" : "no",
+            EnableVersioning = settings.EnableVersioning ? "yes" : "no"
+        };
+        Utilities.Invoke(settings, context, sharePoint =>
+        {
+            if (sharePoint.GetListTitles(false).Contains(list.Title, System.StringComparer.OrdinalIgnoreCase))
+                throw new ActivityException(SharePointError.ListAlreadyExist, R.ErrorListAlreadyExist);
+            sharePoint.CreateList(list);
+        });
     }
 }

@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System.Linq;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -28,6 +29,12 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (AddListItemBinder)binder;
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.AddListItem(settings.RList, settings.DataList.ToList()), SharePointError.WrongTitle);
 		}
 	}
 }

@@ -29,5 +29,11 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 
 			return description.ToString();
 		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (DeleteListBinder)binder;
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.DeleteList(settings.RList), SharePointError.WrongTitle);
+		}
 	}
 }

@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using AutoMate.Plugins.Types;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -31,6 +32,17 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		/// <summary>
+		/// Puts the items the query selects into the result dataset; no item gives an empty dataset.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (GetListItemsBinder)binder;
+			string dataset = settings.RDataset;
+			var items = Utilities.Invoke(settings, context, sharePoint => sharePoint.GetListItems(settings.RList, settings.RQuery, settings.PreserveColumnNames), SharePointError.WrongTitle);
+			context.SetDataset(dataset, items ?? new DataSet(new string[0]));
 		}
 	}
 }

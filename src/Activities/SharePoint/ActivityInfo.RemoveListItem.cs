@@ -31,5 +31,16 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 
 			return description.ToString();
 		}
+
+		/// <summary>
+		/// Removes the items with the given ids, or every item the query selects.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (RemoveListItemBinder)binder;
+			bool byId = settings.FilterBy == FilterType.Id;
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.RemoveListItem(settings.RList, byId ? settings.Id : null, settings.Query),
+				byId ? SharePointError.ItemNotExist : SharePointError.WrongTitle);
+		}
 	}
 }

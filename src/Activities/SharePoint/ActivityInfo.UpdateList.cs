@@ -1,6 +1,8 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System.Linq;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -28,6 +30,27 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		/// <summary>
+		/// Changes only what the step sets; a quick launch choice other than on or off leaves it as it is.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (UpdateListBinder)binder;
+			var list = new ListConstruct
+			{
+				Title = settings.RList,
+				NewTitle = settings.NewTitle,
+				Description = settings.Description,
+				QuickLaunch = settings.QuickLaunch == LaunchOptionsDefault.On ? "yes" : settings.QuickLaunch == LaunchOptionsDefault.Off ? "no" : null,
+				Fields = settings.FieldList.ToList(),
+				RemoveColumns = settings.RemoveColumns,
+				EnableAttachments = Utilities.ToYesNo(settings.EnableAttachment),
+				EnableFolderCreation = Utilities.ToYesNo(settings.EnableFolderCreation),
+				EnableVersioning = Utilities.ToYesNo(settings.EnableVersioning)
+			};
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.UpdateList(list), SharePointError.WrongTitle);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System.Linq;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -30,6 +31,12 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (UpdateListItemBinder)binder;
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.UpdateListItem(settings.RList, settings.RID, settings.DataList.ToList()), SharePointError.ItemNotExist);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -38,6 +39,20 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 
             // Adds the session part to the summary after the step text.
             Utilities.GetSharePointSessionString(settings, args.Builder);
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (AddViewBinder)binder;
+            var view = new ViewConstruct
+            {
+                Title = settings.RView,
+                ViewFields = settings.RColumns,
+                RowLimit = settings.RRowLimit,
+                IsDefaultView = settings.IsDefault,
+                Query = settings.Query
+            };
+            Utilities.Invoke(settings, context, sharePoint => sharePoint.AddView(settings.RList, view), SharePointError.WrongTitle);
         }
     }
 }

@@ -38,5 +38,11 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
             // Adds the session part to the summary after the step text.
             Utilities.GetSharePointSessionString(settings, args.Builder);
         }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (DeleteViewBinder)binder;
+            Utilities.Invoke(settings, context, sharePoint => sharePoint.DeleteView(settings.RList, settings.RView), SharePointError.ViewNotExist);
+        }
     }
 }

@@ -39,5 +39,11 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
             // Adds the session part to the summary after the step text.
             Utilities.GetSharePointSessionString(settings, args.Builder);
         }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (GetViewsBinder)binder;
+            Utilities.SetDataset(context, settings.RResultDataset, Utilities.Invoke(settings, context, sharePoint => sharePoint.GetViews(settings.RList), SharePointError.WrongTitle));
+        }
     }
 }

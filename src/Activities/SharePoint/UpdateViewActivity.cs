@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -37,6 +38,24 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 
             // Adds the session part to the summary after the step text.
             Utilities.GetSharePointSessionString(settings, args.Builder);
+        }
+
+        /// <summary>
+        /// Changes only what the step sets: a blank value, a row limit of 0 or "does not matter" leaves
+        /// the view's setting as it is.
+        /// </summary>
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (UpdateViewBinder)binder;
+            var view = new UpdateViewConstruct
+            {
+                Title = settings.NewView,
+                ViewFields = settings.Columns,
+                RowLimit = settings.RRowLimit,
+                IsDefaultView = settings.IsDefault,
+                Query = settings.Query
+            };
+            Utilities.Invoke(settings, context, sharePoint => sharePoint.UpdateView(settings.RList, settings.RView, view), SharePointError.ViewNotExist);
         }
     }
 }

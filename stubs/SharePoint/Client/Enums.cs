@@ -120,3 +120,20 @@ namespace Microsoft.SharePoint.Client
         BypassApprovePermission = 0x40,
     }
 }
+
+// SharePoint stand-in: further enumerations the client object model stand-in uses.
+namespace Microsoft.SharePoint.Client
+{
+    public enum BaseType { None = -1, GenericList = 0, DocumentLibrary = 1, Unused = 2, DiscussionBoard = 3, Survey = 4, Issue = 5 }
+
+    public enum FileSystemObjectType { Invalid = -1, File = 0, Folder = 1, Web = 2 }
+
+    [System.Flags]
+    public enum AddFieldOptions { DefaultValue = 0, AddToDefaultContentType = 1, AddToNoContentType = 2, AddToAllContentTypes = 4, AddFieldInternalNameHint = 8, AddFieldToDefaultView = 16, AddFieldCheckDisplayName = 32 }
+
+    public enum ViewType { None = 0, Html = 1, Grid = 2048, Calendar = 524288, Recurrence = 8193, Chart = 131072, Gantt = 67108864 }
+
+    public enum ViewScope { DefaultValue, Recursive, RecursiveAll, FilesOnly }
+
+    public enum RoleType { None, Guest, Reader, Contributor, WebDesigner, Administrator, Editor }
+}
