@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
 
+using Microsoft.SharePoint;
 using Microsoft.SharePoint.Client;
 
 using AutoMate.Plugins.SharePoint.Actions;
@@ -14,6 +16,7 @@ using AutoMate.Plugins.SharePoint.Core;
 using AutoMate.Plugins.Types;
 
 using AutoMate.Utilities.v11;
+using AutoMate.Utilities.UI.Attributes;
 
 using AutoMate_Resources = AutoMate.Resources.Plugins.SharePoint.R;
 
@@ -209,6 +212,8 @@ namespace AutoMate.Plugins.SharePoint
         /// </summary>
         internal static ISharePoint CreateClient(ServerConstruct server)
         {
+            if (server.Version == ServerType.SharePoint2007)
+                return new WebServiceClient(server);
             return new ObjectModelClient(server);
         }
 
@@ -228,8 +233,8 @@ namespace AutoMate.Plugins.SharePoint
 
         /// <summary>
         /// Runs a call on the step's SharePoint client. A failure becomes an ActivityException: a
-        /// refused sign-in is UnAuthorized, an unreachable server ConnectionFailed, anything else
-        /// the given error.
+        /// refused sign-in is UnAuthorized, a server that does not answer ConnectionFailed,
+        /// anything else the given error.
         /// </summary>
         internal static T Invoke<T>(SessionControlBinder binder, IContext context, Func<ISharePoint, T> call, SharePointError error = SharePointError.SPError)
         {
@@ -250,12 +255,56 @@ namespace AutoMate.Plugins.SharePoint
 
         internal static ActivityException ToActivityException(Exception e, SharePointError error)
         {
-            if (e is WebException webException)
-            {
-                bool refused = (webException.Response as HttpWebResponse)?.StatusCode == HttpStatusCode.Unauthorized;
-                return new ActivityException(refused ? SharePointError.UnAuthorized : SharePointError.ConnectionFailed, e.Message, e);
-            }
+            var status = ((e as WebException)?.Response as HttpWebResponse)?.StatusCode;
+            if (status == HttpStatusCode.Unauthorized)
+                return new ActivityException(SharePointError.UnAuthorized, e.Message, e);
+            if (e is WebException && status == null)
+                return new ActivityException(SharePointError.ConnectionFailed, e.Message, e);
             return new ActivityException(error, e.Message, e);
+        }
+
+        /// <summary>
+        /// Runs a server step (no session: the server object model works in this process) on the
+        /// web at url: no site there is WrongUrl, any other failure the given error.
+        /// </summary>
+        internal static void OnWeb(string url, Action<SPWeb> call, SharePointError error = SharePointError.SPError)
+        {
+            using (var site = OnServer(() => new SPSite(url), SharePointError.WrongUrl))
+            using (var web = site.OpenWeb())
+                OnServer(() => call(web), error);
+        }
+
+        internal static T OnServer<T>(Func<T> call, SharePointError error = SharePointError.SPError)
+        {
+            try
+            {
+                return call();
+            }
+            catch (Exception e) when (!(e is AutoMateException))
+            {
+                throw ToActivityException(e, error);
+            }
+        }
+
+        internal static void OnServer(Action call, SharePointError error = SharePointError.SPError)
+        {
+            OnServer(() => { call(); return true; }, error);
+        }
+
+        /// <summary>
+        /// The site user of an alert step, found by login or by e-mail as its filter says.
+        /// </summary>
+        internal static SPUser GetUser(SPWeb web, UserAlertFilter filter, string user)
+        {
+            return filter == UserAlertFilter.Email ? web.SiteUsers.GetByEmail(user) : web.SiteUsers[user];
+        }
+
+        /// <summary>
+        /// The server object model's member of the same name (case aside) as a step's choice.
+        /// </summary>
+        internal static T ToServer<T>(Enum choice)
+        {
+            return (T)Enum.Parse(typeof(T), choice.ToString(), true);
         }
 
         /// <summary>
@@ -273,6 +322,58 @@ namespace AutoMate.Plugins.SharePoint
         internal static string ToYesNo(BoolFilter filter)
         {
             return filter == BoolFilter.DoesNotMatter ? null : filter == BoolFilter.Yes ? "yes" : "no";
+        }
+
+        /// <summary>
+        /// A role definition from a role step: its permissions as the permission kind names the
+        /// clients parse, and a blank order as 0.
+        /// </summary>
+        internal static RoleConstruct CreateRoleConstruct(string name, string description, string permissions, string order)
+        {
+            return new RoleConstruct
+            {
+                Name = name,
+                Description = description,
+                Permissions = ToPermissionKinds(permissions),
+                Order = string.IsNullOrWhiteSpace(order) ? 0 : GenericBinder.GetInt(CreateRoleBinder.POrder, order)
+            };
+        }
+
+        /// <summary>
+        /// Turns a step's comma list of permissions, each a PermissionTypes parameter text (such as
+        /// "view_list_items") or name, into the comma list of permission kind names the clients parse.
+        /// </summary>
+        internal static string ToPermissionKinds(string permissions)
+        {
+            if (string.IsNullOrWhiteSpace(permissions))
+                return permissions;
+            var kinds = typeof(PermissionTypes).GetFields(BindingFlags.Public | BindingFlags.Static);
+            return string.Join(",", permissions.Split(',').Select(permission => permission.Trim()).Select(permission =>
+                kinds.FirstOrDefault(kind => string.Equals(kind.GetCustomAttribute<EnumMarkupAttribute>()?.Parameter, permission, StringComparison.OrdinalIgnoreCase))?.Name ?? permission));
+        }
+
+        /// <summary>
+        /// The error of a failed grant or removal of a role: on a list the list was not found, on an
+        /// item the item, on the site the role.
+        /// </summary>
+        internal static SharePointError PermissionError(PermissionObject scope)
+        {
+            return scope == PermissionObject.List ? SharePointError.WrongTitle : scope == PermissionObject.ListItem ? SharePointError.ItemNotExist : SharePointError.RoleNotFound;
+        }
+
+        /// <summary>
+        /// The workflow instance id of a step; text that is not a GUID is InvalidWorkflowInstanceID.
+        /// </summary>
+        internal static Guid ToWorkflowInstanceID(Func<Guid> read)
+        {
+            try
+            {
+                return read();
+            }
+            catch (FormatException)
+            {
+                throw new ActivityException(SharePointError.InvalidWorkflowInstanceID, AutoMate_Resources.ErrorInvalidWorkflowInstanceID);
+            }
         }
     }
 }

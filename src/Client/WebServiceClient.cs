@@ -1465,7 +1465,7 @@ namespace AutoMate.Plugins.SharePoint.Client
             if (index > 0)
             {
                 title = newdLibraryAndDocName.Substring(0, index);
-                documentName = newdLibraryAndDocName.Substring(index + 1);
+                documentName = Path.GetFileName(serverRelativeUrl);
             }
         }
 

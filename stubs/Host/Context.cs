@@ -182,7 +182,7 @@ namespace AutoMate.Core
                 result = Describe(step);
                 var activity = FindActivity(step);
                 var binder = activity.CreateBinder();
-                binder.Load(step, Context);
+                binder.Load(Expand(step), Context);
                 activity.Run(binder, Context);
             }
             catch (Exception e)
@@ -198,5 +198,24 @@ namespace AutoMate.Core
         }
 
         public IEnumerable<StepResult> RunTask(string taskFile) => ReadSteps(taskFile).Select(Run);
+
+        /// <summary>The step as it runs: each %name% of a variable the task has set is replaced by its value,
+        /// each %dataset.column% by that column's value in the dataset's first row.</summary>
+        private AmlParam Expand(AmlParam step)
+        {
+            var element = new XElement(step.Element);
+            foreach (var attribute in element.DescendantsAndSelf().SelectMany(e => e.Attributes()))
+                attribute.Value = System.Text.RegularExpressions.Regex.Replace(attribute.Value, "%([^%]+)%",
+                    m => Context.Variables.TryGetValue(m.Groups[1].Value, out var value) || Cell(m.Groups[1].Value, out value) ? Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) : m.Value);
+            return new AmlParam(element);
+        }
+
+        private bool Cell(string name, out object value)
+        {
+            var parts = name.Split('.');
+            value = parts.Length == 2 && Context.Datasets.TryGetValue(parts[0], out var dataSet) && dataSet.Rows.Count > 0 && dataSet.Columns.Contains(parts[1])
+                ? dataSet.Rows[0][parts[1]] : null;
+            return value != null;
+        }
     }
 }

@@ -75,7 +75,7 @@ namespace AutoMate.Utilities.v11
         public const StringComparison OrdinalIgnoreCase = StringComparison.OrdinalIgnoreCase;
 
         /// <summary>Parses a member name (any case); a blank or unknown text gives the default.</summary>
-        public static T StringToEnum<T>(string value, T defaultValue) where T : struct
+        public static T StringToEnum<T>(this string value, T defaultValue) where T : struct
         {
             if (!string.IsNullOrWhiteSpace(value) && Enum.TryParse(value.Trim(), true, out T result)) return result;
             return defaultValue;
@@ -153,6 +153,7 @@ namespace AutoMate.Plugins.Utilities
                 return true;
             }
             catch (FormatException) { }
+            catch (ArgumentException) { }
             catch (CryptographicException) { }
             plain = null;
             return false;

@@ -36,6 +36,13 @@ public class ResumeWorkflowActivity : ActivityInfo
         // activities.
         Utilities.GetSharePointSessionString(binder, args.Builder);
     }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (ResumeWorkflowBinder)binder;
+        var instance = Utilities.ToWorkflowInstanceID(() => settings.RInstanceID);
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.ResumeWorkflow(instance), SharePointError.WorkflowNotExist);
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -63,6 +70,30 @@ public class StartWorkflowActivity : ActivityInfo
             args.Builder.AppendFormat(R.ActivitySDSharePointListTitle, binder.List);
 
         Utilities.GetSharePointSessionString(binder, args.Builder);
+    }
+
+    /// <summary>
+    /// Starts the workflow (a list one on the step's item) and puts the instance id into the result
+    /// variable. Each parameter's value goes as the .NET type its Type names (Int32, Boolean,
+    /// DateTime, …), as text when it names none.
+    /// </summary>
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (StartWorkflowBinder)binder;
+        bool onList = settings.WorkflowType == WorkflowType.List;
+        string list = onList ? settings.RList : null;
+        int item = onList ? settings.RItemID : 0;
+        string variable = settings.RResultVariable;
+        var parameters = settings.WorkflowParameters.ToDictionary(p => p.Name, p => ParameterValue(p.Type, p.Value));
+        context.SetVariable(variable, Utilities.Invoke(settings, context,
+            sharePoint => sharePoint.StartWorkflow(settings.WorkflowType, settings.RWorkflowName, list, item, parameters), SharePointError.WorkflowNotExist));
+    }
+
+    private static object ParameterValue(string type, string value)
+    {
+        var target = string.IsNullOrWhiteSpace(type) ? null : System.Type.GetType("System." + type.Trim(), false, true);
+        return target == null || !typeof(System.IConvertible).IsAssignableFrom(target) ? value
+            : System.Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
     }
 }
 
@@ -95,6 +126,23 @@ public class GetWorkflowInstancesActivity : ActivityInfo
 
         Utilities.GetSharePointSessionString(binder, args.Builder);
     }
+
+    /// <summary>
+    /// The site's instances, those on one item of a list, or those of one workflow by its id (a
+    /// GUID, else InvalidWorkflowID).
+    /// </summary>
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (GetWorkflowInstancesBinder)binder;
+        var scope = settings.Scope;
+        string list = scope == WorkflowInstanceScope.List ? settings.RListTitle : null;
+        int item = scope == WorkflowInstanceScope.List ? settings.RItemID : 0;
+        string workflow = scope == WorkflowInstanceScope.ID ? settings.RWorkflowID : null;
+        if (workflow != null && !System.Guid.TryParse(workflow, out _))
+            throw new ActivityException(SharePointError.InvalidWorkflowID, R.ErrorInvalidWorkflowID);
+        Utilities.SetDataset(context, settings.RResultDataset, Utilities.Invoke(settings, context, sharePoint => sharePoint.GetWorkflowInstances(scope, list, item, workflow),
+            workflow != null ? SharePointError.WorkflowNotExist : SharePointError.WrongTitle));
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -123,6 +171,13 @@ public class GetWorkflowsActivity : ActivityInfo
 
         Utilities.GetSharePointSessionString(binder, args.Builder);
     }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (GetWorkflowsBinder)binder;
+        string list = settings.WorkflowType == WorkflowType.List ? settings.RList : null;
+        Utilities.SetDataset(context, settings.RResultDataset, Utilities.Invoke(settings, context, sharePoint => sharePoint.GetWorkflows(settings.WorkflowType, list), SharePointError.WrongTitle));
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -148,6 +203,13 @@ public class SearchSitesActivity : ActivityInfo
             binder.ResultDataset);
 
         Utilities.GetSharePointSessionString(binder, args.Builder);
+    }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (SearchSitesBinder)binder;
+        var search = new SearchConstruct { Query = settings.RQuery, RowLimit = settings.RRowLimit, TrimDuplicates = settings.TrimDuplicates };
+        Utilities.SetDataset(context, settings.RResultDataset, Utilities.Invoke(settings, context, sharePoint => sharePoint.Search(search)));
     }
 }
 
@@ -220,6 +282,15 @@ public class DownloadAttachmentActivity : ActivityInfo
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
     }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (DownloadAttachmentBinder)binder;
+        string destination = settings.RDestination;
+        if (!settings.IsOverwrite && System.IO.File.Exists(destination))
+            throw new ActivityException(SharePointError.FileAlreadyExist, R.ErrorFileAlreadyExist);
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.DownloadAttachment(destination, settings.RAttachment, settings.RTitle, settings.RId), SharePointError.ItemNotExist);
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -251,6 +322,12 @@ public class DeleteAttachmentActivity : ActivityInfo
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
     }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (DeleteAttachmentBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.DeleteAttachment(settings.RAttachment, settings.RTitle, settings.RId), SharePointError.ItemNotExist);
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -281,6 +358,12 @@ public class AddAttachmentActivity : ActivityInfo
 
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
+    }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (AddAttachmentBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.AddAttachment(settings.RAttachment, settings.RTitle, settings.RId, false), SharePointError.ItemNotExist);
     }
 }
 
@@ -314,6 +397,12 @@ public class GetAttachmentsActivity : ActivityInfo
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
     }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (GetAttachmentsBinder)binder;
+        Utilities.SetDataset(context, settings.RDataset, Utilities.Invoke(settings, context, sharePoint => sharePoint.GetAttachments(settings.RTitle, settings.RId), SharePointError.ItemNotExist));
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -338,6 +427,12 @@ public class GetRolesActivity : ActivityInfo
 
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
+    }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (GetRolesBinder)binder;
+        Utilities.SetDataset(context, settings.RDataset, Utilities.Invoke(settings, context, sharePoint => sharePoint.GetRoles()));
     }
 }
 
@@ -444,6 +539,17 @@ public class GetFilesActivity : ActivityInfo
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
     }
+
+    /// <summary>
+    /// Puts the files the query selects into the result dataset; no file gives an empty dataset.
+    /// </summary>
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (GetFilesBinder)binder;
+        string dataset = settings.RDataset;
+        var files = Utilities.Invoke(settings, context, sharePoint => sharePoint.GetFiles(settings.RLibrary, settings.RQuery, settings.PreserveColumnNames), SharePointError.WrongTitle);
+        context.SetDataset(dataset, files ?? new Types.DataSet(new string[0]));
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -466,6 +572,12 @@ public class DeleteFileActivity : ActivityInfo
         builder.Append(string.Format(R.ActivitySDSharePointDeleteFile, url));
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
+    }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (DeleteFileBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.DeleteFile(settings.RURL), SharePointError.FileNotExist);
     }
 }
 
@@ -493,6 +605,15 @@ public class CheckInActivity : ActivityInfo
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
     }
+
+    /// <summary>
+    /// A SOURCE file, when given, is uploaded as the new content before the check-in.
+    /// </summary>
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (CheckInBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.CheckIn(settings.Source, settings.RURL, settings.Comment, settings.CheckinType.ToString()), SharePointError.FileNotExist);
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -516,6 +637,12 @@ public class CheckOutActivity : ActivityInfo
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
     }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (CheckOutBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.CheckOut(settings.RURL), SharePointError.FileNotExist);
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -538,6 +665,12 @@ public class UndoCheckOutActivity : ActivityInfo
         builder.Append(string.Format(R.ActivitySDSharePointUndoCheckOut, url));
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
+    }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (UndoCheckOutBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.UndoCheckOut(settings.RUrl), SharePointError.FileNotExist);
     }
 }
 
@@ -563,6 +696,17 @@ public class CopyFileActivity : ActivityInfo
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
     }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (CopyFileBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint =>
+        {
+            if (!settings.EnableOverwrite && sharePoint.FileExist(settings.RDestination))
+                throw new ActivityException(SharePointError.FileAlreadyExist, R.ErrorFileAlreadyExist);
+            sharePoint.Copy(settings.RURL, settings.RDestination, settings.EnableOverwrite);
+        }, SharePointError.FileNotExist);
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -587,6 +731,17 @@ public class MoveFileActivity : ActivityInfo
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
     }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (MoveFileBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint =>
+        {
+            if (settings.MoveOperation != MoveOperationOptions.Overwrite && sharePoint.FileExist(settings.RDestination))
+                throw new ActivityException(SharePointError.FileAlreadyExist, R.ErrorFileAlreadyExist);
+            sharePoint.Move(settings.RURL, settings.RDestination, settings.MoveOperation.ToString());
+        }, SharePointError.FileNotExist);
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -610,6 +765,14 @@ public class GetFoldersActivity : ActivityInfo
         builder.Append(string.Format(R.ActivitySDSharePointGetFolders, library, resultDataset));
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
+    }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (GetFoldersBinder)binder;
+        string dataset = settings.RDataset;
+        var folders = Utilities.Invoke(settings, context, sharePoint => sharePoint.GetFolders(settings.RLibrary, settings.PreserveColumnNames), SharePointError.WrongTitle);
+        context.SetDataset(dataset, folders ?? new Types.DataSet(new string[0]));
     }
 }
 
@@ -638,6 +801,15 @@ public class CreateFolderActivity : ActivityInfo
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
     }
+
+    /// <summary>
+    /// The folder is made in the folder at URL when one is given, else at the library's root.
+    /// </summary>
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (CreateFolderBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.CreateFolder(settings.RLibrary, settings.URL, settings.RFolder), SharePointError.WrongTitle);
+    }
 }
 
 [ActivityMetadata(ResourceClass = typeof(R),
@@ -660,6 +832,12 @@ public class DeleteFolderActivity : ActivityInfo
         builder.Append(string.Format(R.ActivitySDSharePointDeleteFolder, folderName));
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
+    }
+
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (DeleteFolderBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.DeleteFolder(settings.RFolder), SharePointError.FolderNotExist);
     }
 }
 
@@ -686,6 +864,15 @@ public class RenameFolderActivity : ActivityInfo
         builder.Append(string.Format(R.ActivitySDSharePointRenameFolder, folderName, newName, library));
         builder.Append(Utilities.GetSessionString(p, Action));
         return builder.ToString();
+    }
+
+    /// <summary>
+    /// The folder is found by name in the folder at URL when one is given, else at the library's root.
+    /// </summary>
+    public override void Run(GenericBinder binder, IContext context)
+    {
+        var settings = (RenameFolderBinder)binder;
+        Utilities.Invoke(settings, context, sharePoint => sharePoint.RenameFolder(settings.RLibrary, settings.RFolder, settings.RNewName, settings.URL), SharePointError.FolderNotExist);
     }
 }
 

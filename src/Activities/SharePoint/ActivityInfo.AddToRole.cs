@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -35,6 +36,29 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		/// <summary>
+		/// Grants the role on the site, a list or an item to a user's login or a group's id, breaking
+		/// the inheritance first when the step says so.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (AddToRoleBinder)binder;
+			bool byGroup = settings.userType == UserType.GroupID;
+			var permission = new PermissionConstruct
+			{
+				RoleName = settings.RName,
+				LoginName = byGroup ? null : settings.Add,
+				GroupId = byGroup ? GenericBinder.GetInt(AddToRoleBinder.PId, settings.Add) : 0,
+				BreakRoleInheritance = settings.CheckBreakRoleInheritance,
+				CopyRoleAssignments = settings.CheckCopyRoleAssignments,
+				ClearSubscopes = settings.CheckClearSubscopes,
+				AddTo = settings.PermissionTo,
+				ListTitle = settings.List,
+				ListItemId = settings.PermissionTo == PermissionObject.ListItem ? GenericBinder.GetInt(AddToRoleBinder.PItemId, settings.ItemId) : 0
+			};
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.AddPermission(permission), Utilities.PermissionError(permission.AddTo));
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -30,6 +31,14 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (AddUserToGroupBinder)binder;
+			int id = GenericBinder.GetInt(AddUserToGroupBinder.PId, settings.RId);
+			var user = new UserConstruct { LoginName = settings.RLogin, Title = settings.RTitle, Email = settings.Email };
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.AddUserToGroup(id, user), SharePointError.GroupNotFound);
 		}
 	}
 }

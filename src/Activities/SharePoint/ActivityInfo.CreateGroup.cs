@@ -1,6 +1,8 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System.Linq;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -35,6 +37,22 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		/// <summary>
+		/// Creates the group with the role on the site; a title in use is GroupAlreadyExist, and any
+		/// other failure is taken as the role not found.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (CreateGroupBinder)binder;
+			var group = new GroupConstruct { Title = settings.RTitle, Description = settings.Description, RoleType = settings.RRoleType };
+			Utilities.Invoke(settings, context, sharePoint =>
+			{
+				if (sharePoint.GetGroups().Any(g => string.Equals(g.Title, group.Title, System.StringComparison.OrdinalIgnoreCase)))
+					throw new ActivityException(SharePointError.GroupAlreadyExist, R.ErrorGroupAlreadyExist);
+				sharePoint.CreateGroup(group);
+			}, SharePointError.RoleNotFound);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System.Linq;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -30,6 +31,21 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		/// <summary>
+		/// A name in use is RoleAlreadyExist.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (CreateRoleBinder)binder;
+			var role = Utilities.CreateRoleConstruct(settings.RName, settings.Description, settings.RPermission, settings.Order);
+			Utilities.Invoke(settings, context, sharePoint =>
+			{
+				if (sharePoint.GetRoles().Any(r => string.Equals(r.Name, role.Name, System.StringComparison.OrdinalIgnoreCase)))
+					throw new ActivityException(SharePointError.RoleAlreadyExist, R.ErrorRoleAlreadyExist);
+				sharePoint.CreateRole(role);
+			});
 		}
 	}
 }

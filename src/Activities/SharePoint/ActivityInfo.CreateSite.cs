@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -36,6 +37,40 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		/// <summary>
+		/// The template is the name after the colon of the step's "Title : Name" choice; the new site
+		/// goes to the dataset when the step names one.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (CreateSiteBinder)binder;
+			string template = settings.RTemplateType;
+			var site = new SiteConstruct
+			{
+				Title = settings.RTitle,
+				Description = settings.Description,
+				Url = settings.RURL,
+				WebTemplate = template.Substring(template.LastIndexOf(':') + 1).Trim(),
+				Language = LanguageName(settings.Language),
+				UseSamePermissionsAsParentSite = settings.UsePermission
+			};
+			var created = Utilities.Invoke(settings, context, sharePoint => sharePoint.CreateSite(site));
+			if (!string.IsNullOrEmpty(settings.Dataset))
+				Utilities.SetDataset(context, settings.Dataset, new[] { created });
+		}
+
+		/// <summary>
+		/// The binder holds a language's label, or a number that has none; the client parses the
+		/// Languages member name (or the number).
+		/// </summary>
+		private static string LanguageName(string language)
+		{
+			foreach (Languages member in System.Enum.GetValues(typeof(Languages)))
+				if (string.Equals(member.GetLabel(), language, System.StringComparison.OrdinalIgnoreCase))
+					return member.ToString();
+			return language;
 		}
 	}
 }

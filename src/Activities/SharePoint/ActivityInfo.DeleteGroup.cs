@@ -29,5 +29,12 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 
 			return description.ToString();
 		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (DeleteGroupBinder)binder;
+			int id = GenericBinder.GetInt(DeleteGroupBinder.PId, settings.RId);
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.DeleteGroup(id), SharePointError.GroupNotFound);
+		}
 	}
 }

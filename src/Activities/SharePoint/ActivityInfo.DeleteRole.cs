@@ -30,5 +30,11 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 
 			return description.ToString();
 		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (DeleteRoleBinder)binder;
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.DeleteRole(settings.RName), SharePointError.RoleNotFound);
+		}
 	}
 }

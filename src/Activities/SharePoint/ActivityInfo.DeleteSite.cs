@@ -29,5 +29,11 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 
 			return description.ToString();
 		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (DeleteSiteBinder)binder;
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.DeleteSite(settings.RURL), SharePointError.WrongUrl);
+		}
 	}
 }

@@ -30,5 +30,11 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 
 			return description.ToString();
 		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (GetSitesBinder)binder;
+			Utilities.SetDataset(context, settings.RDataset, Utilities.Invoke(settings, context, sharePoint => sharePoint.GetSites()));
+		}
 	}
 }

@@ -31,5 +31,12 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 
 			return description.ToString();
 		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (GetUsersBinder)binder;
+			int id = GenericBinder.GetInt(GetUsersBinder.PId, settings.RId);
+			Utilities.SetDataset(context, settings.RDataset, Utilities.Invoke(settings, context, sharePoint => sharePoint.GetUsers(id), SharePointError.GroupNotFound));
+		}
 	}
 }

@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -34,6 +35,24 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		/// <summary>
+		/// Removes the role assignment of a user's login or a group's id from the site, a list or an item.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (RemoveFromRoleBinder)binder;
+			bool byGroup = settings.userType == UserType.GroupID;
+			var permission = new PermissionConstruct
+			{
+				LoginName = byGroup ? null : settings.RLogin,
+				GroupId = byGroup ? GenericBinder.GetInt(RemoveFromRoleBinder.PId, settings.RId) : 0,
+				AddTo = settings.PermissionFrom,
+				ListTitle = settings.PermissionFrom == PermissionObject.Site ? null : settings.RList,
+				ListItemId = settings.PermissionFrom == PermissionObject.ListItem ? GenericBinder.GetInt(RemoveFromRoleBinder.PItemId, settings.ItemId) : 0
+			};
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.RemovePermission(permission), Utilities.PermissionError(permission.AddTo));
 		}
 	}
 }

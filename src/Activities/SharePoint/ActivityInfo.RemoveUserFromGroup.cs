@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -37,6 +38,22 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		/// <summary>
+		/// The user is named by id, e-mail or login, as the step's filter says.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (RemoveUserFromGroupBinder)binder;
+			int id = GenericBinder.GetInt(RemoveUserFromGroupBinder.PId, settings.RID);
+			var user = new UserConstruct
+			{
+				Id = settings.userFilter == RemoveUsing.UserId ? settings.User : null,
+				Email = settings.userFilter == RemoveUsing.Email ? settings.User : null,
+				LoginName = settings.userFilter == RemoveUsing.Login ? settings.User : null
+			};
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.RemoveUserFromGroup(id, user), SharePointError.GroupNotFound);
 		}
 	}
 }

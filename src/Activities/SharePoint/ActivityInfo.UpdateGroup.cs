@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -27,6 +28,17 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		/// <summary>
+		/// A blank title or description leaves it as it is.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (UpdateGroupBinder)binder;
+			int id = GenericBinder.GetInt(UpdateGroupBinder.PId, settings.RID);
+			var group = new GroupConstruct { Title = settings.Title, Description = settings.Description };
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.UpdateGroup(id, group), SharePointError.GroupNotFound);
 		}
 	}
 }

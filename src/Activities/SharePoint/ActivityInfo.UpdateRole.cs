@@ -29,5 +29,16 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 
 			return description.ToString();
 		}
+
+		/// <summary>
+		/// Changes only what the step sets: a blank new name, description or permissions, or an order
+		/// of 0, leaves it as it is.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (UpdateRoleBinder)binder;
+			var role = Utilities.CreateRoleConstruct(settings.NewName, settings.Description, settings.Permission, settings.Order);
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.UpdateRole(settings.RName, role), SharePointError.RoleNotFound);
+		}
 	}
 }

@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using AutoMate.Plugins.SharePoint.Constructs;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -28,6 +29,16 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
+		}
+
+		/// <summary>
+		/// A blank title or description leaves it as it is.
+		/// </summary>
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var settings = (UpdateSiteBinder)binder;
+			var site = new SiteConstruct { Url = settings.RURL, Title = settings.Title, Description = settings.Description };
+			Utilities.Invoke(settings, context, sharePoint => sharePoint.UpdateSite(site), SharePointError.WrongUrl);
 		}
 	}
 }

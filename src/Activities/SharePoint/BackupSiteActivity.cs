@@ -36,5 +36,18 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
             args.Builder.AppendFormat(R.ActivitySDSharePointBackupSite,
                 settings.SiteURL, settings.BackupFile);
         }
+
+        /// <summary>
+        /// Backs up the whole site collection that holds the URL; an existing file is replaced only
+        /// when overwrite is on.
+        /// </summary>
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (BackupSiteBinder)binder;
+            string file = settings.RBackupFile;
+            if (!settings.Overwrite && System.IO.File.Exists(file))
+                throw new ActivityException(SharePointError.FileAlreadyExist, R.ErrorFileAlreadyExist);
+            Utilities.OnWeb(settings.RSiteURL, web => web.Site.WebApplication.Sites.Backup(web.Site.Url, file, settings.Overwrite));
+        }
     }
 }

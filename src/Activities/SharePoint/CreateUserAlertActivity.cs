@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using Microsoft.SharePoint;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -36,6 +37,26 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
             // session part is added.
             args.Builder.AppendFormat(R.ActivitySDSharePointCreateUserAlert,
                 settings.User, settings.Title);
+        }
+
+        /// <summary>
+        /// Creates the alert on the list, or on one of its items when an item ID is given.
+        /// </summary>
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (CreateUserAlertBinder)binder;
+            Utilities.OnWeb(settings.RSiteURL, web =>
+            {
+                var alert = Utilities.GetUser(web, settings.UserFilter, settings.RUser).Alerts.Add();
+                alert.Title = settings.RTitle;
+                alert.List = web.Lists.TryGetList(settings.RList) ?? throw new ActivityException(SharePointError.WrongTitle, R.ErrorWrongTitle);
+                if (!string.IsNullOrWhiteSpace(settings.ItemID))
+                    alert.Item = Utilities.OnServer(() => alert.List.GetItemById(int.Parse(settings.ItemID)), SharePointError.ItemNotExist);
+                alert.DeliveryChannels = Utilities.ToServer<SPAlertDeliveryChannels>(settings.AlertType);
+                alert.EventType = Utilities.ToServer<SPEventType>(settings.AlertEvent);
+                alert.AlertFrequency = Utilities.ToServer<SPAlertFrequency>(settings.AlertFrequency);
+                alert.Update();
+            });
         }
     }
 }

@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -36,6 +37,16 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
             // string must expect that order.
             args.Builder.AppendFormat(R.ActivitySDSharePointDeleteUserAlert,
                 settings.ID, settings.User);
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (DeleteUserAlertBinder)binder;
+            Utilities.OnWeb(settings.RSiteURL, web =>
+            {
+                var alerts = Utilities.GetUser(web, settings.UserFilter, settings.RUser).Alerts;
+                Utilities.OnServer(() => alerts.Delete(new Guid(settings.RID)), SharePointError.ItemNotExist);
+            });
         }
     }
 }

@@ -1,6 +1,8 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System.Linq;
+using Microsoft.SharePoint;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -36,6 +38,13 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
             // string; no session part is added.
             args.Builder.AppendFormat(R.ActivitySDSharePointListAuditLogs,
                 settings.SiteURL, settings.ResultDataset);
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (ListAuditLogsBinder)binder;
+            Utilities.OnWeb(settings.RSiteURL, web => Utilities.SetDataset(context, settings.RResultDataset, web.Site.Audit.GetEntries()
+                .Select(entry => new { entry.Occurred, User = entry.UserLoginName, entry.Event, entry.ItemType, Location = entry.DocLocation })));
         }
     }
 }

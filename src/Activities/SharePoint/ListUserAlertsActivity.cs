@@ -1,6 +1,7 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System.Linq;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -36,6 +37,22 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
             // string; no session part is added.
             args.Builder.AppendFormat(R.ActivitySDSharePointListUserAlerts,
                 settings.User, settings.ResultDataset);
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (ListUserAlertsBinder)binder;
+            Utilities.OnWeb(settings.RSiteURL, web => Utilities.SetDataset(context, settings.RResultDataset,
+                Utilities.GetUser(web, settings.UserFilter, settings.RUser).Alerts.Select(alert => new
+                {
+                    alert.ID,
+                    alert.Title,
+                    List = alert.List.Title,
+                    Item = alert.Item?.ID,
+                    Delivery = alert.DeliveryChannels,
+                    Event = alert.EventType,
+                    Frequency = alert.AlertFrequency
+                })));
         }
     }
 }

@@ -1,6 +1,8 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System;
+using Microsoft.SharePoint;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -35,6 +37,22 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
             // session part is added.
             args.Builder.AppendFormat(R.ActivitySDSharePointRestoreSite,
                 settings.SiteURL, settings.RestoreURL, settings.BackupFile);
+        }
+
+        /// <summary>
+        /// Restores the backup at the restore URL on the server that serves the site URL, into its
+        /// default content database or the one named; an existing site there is replaced only when
+        /// overwrite is on.
+        /// </summary>
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (RestoreSiteBinder)binder;
+            string file = settings.RBackupFile, url = settings.RRestoreURL;
+            var application = Utilities.OnServer(() => SPWebApplication.Lookup(new Uri(settings.RSiteURL)), SharePointError.WrongUrl);
+            if (!System.IO.File.Exists(file))
+                throw new ActivityException(SharePointError.FileNotExist, R.ErrorFileNotExist);
+            Utilities.OnServer(() => (settings.DatabaseOption == DatabaseOptions.Specific ? application.ContentDatabases[settings.ContentDatabase].Sites : application.Sites)
+                .Restore(url, file, settings.Overwrite));
         }
     }
 }

@@ -39,5 +39,12 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
             // Adds the session part to the summary after the step text.
             Utilities.GetSharePointSessionString(settings, args.Builder);
         }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (TerminateWorkflowBinder)binder;
+            var instance = Utilities.ToWorkflowInstanceID(() => settings.RInstanceID);
+            Utilities.Invoke(settings, context, sharePoint => sharePoint.TerminateWorkflow(instance), SharePointError.WorkflowNotExist);
+        }
     }
 }

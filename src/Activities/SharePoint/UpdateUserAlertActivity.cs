@@ -1,6 +1,8 @@
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Binders.SharePoint;
 using AutoMate.Resources.Plugins.SharePoint;
+using System;
+using Microsoft.SharePoint;
 
 namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 {
@@ -36,6 +38,29 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
             // session part is added.
             args.Builder.AppendFormat(R.ActivitySDSharePointUpdateUserAlert,
                 settings.User, settings.ID);
+        }
+
+        /// <summary>
+        /// Changes only what the step sets: a blank title or "does not matter" leaves the alert's
+        /// setting as it is.
+        /// </summary>
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var settings = (UpdateUserAlertBinder)binder;
+            Utilities.OnWeb(settings.RSiteURL, web =>
+            {
+                var alerts = Utilities.GetUser(web, settings.UserFilter, settings.RUser).Alerts;
+                var alert = Utilities.OnServer(() => alerts[new Guid(settings.RID)], SharePointError.ItemNotExist);
+                if (!string.IsNullOrWhiteSpace(settings.Title))
+                    alert.Title = settings.Title;
+                if (settings.AlertType != UserAlertUpdateDelivery.DoesNotMatter)
+                    alert.DeliveryChannels = Utilities.ToServer<SPAlertDeliveryChannels>(settings.AlertType);
+                if (settings.AlertEvent != UserAlertUpdateEventType.DoesNotMatter)
+                    alert.EventType = Utilities.ToServer<SPEventType>(settings.AlertEvent);
+                if (settings.AlertFrequency != UserAlertUpdateFrequency.DoesNotMatter)
+                    alert.AlertFrequency = Utilities.ToServer<SPAlertFrequency>(settings.AlertFrequency);
+                alert.Update();
+            });
         }
     }
 }

@@ -72,6 +72,7 @@ namespace SharePointStandIn
             if (!uri.IsLoopback) throw new ArgumentException("The stand-in farm serves loopback URLs only.", nameof(siteUrl));
             var farm = new Farm(new Uri(uri.GetLeftPart(UriPartial.Authority) + "/"), userName, password);
             farm.CreateSite(uri.AbsolutePath);
+            farm.Changed += Microsoft.SharePoint.SPAudit.Record;
             farm.listener.Prefixes.Add(farm.BaseUri.AbsoluteUri);
             farm.listener.Start();
             lock (running) running.Add(farm);

@@ -149,6 +149,16 @@ namespace SharePointStandIn
             Farm.Sites.Remove(this);
             Changed("Delete");
         }
+
+        /// <summary>Adds a site read back from a backup to the farm at the given server-relative URL.</summary>
+        internal void Attach(Farm farm, string url)
+        {
+            var old = ServerRelativeUrl;
+            this.farm = farm;
+            foreach (var web in AllWebs) web.ServerRelativeUrl = url + web.ServerRelativeUrl.Substring(old.Length);
+            farm.Sites.Add(this);
+            Changed("Restore");
+        }
     }
 
     [Serializable]
@@ -177,6 +187,7 @@ namespace SharePointStandIn
         public string Email { get; set; }
         public bool IsSiteAdmin { get; set; }
         public IEnumerable<Group> Groups => Site.Groups.Where(g => g.Users.Contains(this));
+        public List<Alert> Alerts { get; } = new List<Alert>();
 
         public override void Delete()
         {
@@ -332,7 +343,7 @@ namespace SharePointStandIn
         internal override IEnumerable<Securable> SubScopes => Webs.Cast<Securable>().Concat(Lists);
         internal IEnumerable<Web> AllSubWebs => Webs.SelectMany(w => new[] { w }.Concat(w.AllSubWebs));
         public Guid Id { get; } = Guid.NewGuid();
-        public string ServerRelativeUrl { get; }
+        public string ServerRelativeUrl { get; internal set; }
         public string Url => Farm.Absolute(ServerRelativeUrl);
         public string Title { get; set; }
         public string Description { get; set; } = "";
@@ -380,7 +391,7 @@ namespace SharePointStandIn
             var url = Farm.Combine(ServerRelativeUrl, leaf);
             if (Webs.Any(w => Same(w.ServerRelativeUrl, url)) || RootFolder.Child(leaf) != null)
                 throw new FarmException($"The Web site address \"{url}\" is already in use.", code: -2147024713);
-            var web = new Web(Site, this, url, title, template, language == 0 ? 1033 : language);
+            var web = new Web(Site, this, url, title, template, language == 0 ? 1033 : language) { Description = description ?? "" };
             if (!inheritPermissions) web.BreakRoleInheritance(true, false);
             Webs.Add(web);
             web.Changed("Create");
