@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Text;
 
 using Microsoft.SharePoint;
@@ -16,7 +15,7 @@ using AutoMate.Plugins.SharePoint.Core;
 using AutoMate.Plugins.Types;
 
 using AutoMate.Utilities.v11;
-using AutoMate.Utilities.UI.Attributes;
+using AutoMate.Core.Utilities;
 
 using AutoMate_Resources = AutoMate.Resources.Plugins.SharePoint.R;
 
@@ -238,14 +237,7 @@ namespace AutoMate.Plugins.SharePoint
         /// </summary>
         internal static T Invoke<T>(SessionControlBinder binder, IContext context, Func<ISharePoint, T> call, SharePointError error = SharePointError.SPError)
         {
-            try
-            {
-                return call(GetSharePoint(binder, context));
-            }
-            catch (Exception e) when (!(e is AutoMateException))
-            {
-                throw ToActivityException(e, error);
-            }
+            return OnServer(() => call(GetSharePoint(binder, context)), error);
         }
 
         internal static void Invoke(SessionControlBinder binder, IContext context, Action<ISharePoint> call, SharePointError error = SharePointError.SPError)
@@ -274,6 +266,10 @@ namespace AutoMate.Plugins.SharePoint
                 OnServer(() => call(web), error);
         }
 
+        /// <summary>
+        /// Runs a call; a failure other than the plug-in's own becomes an ActivityException as
+        /// ToActivityException says.
+        /// </summary>
         internal static T OnServer<T>(Func<T> call, SharePointError error = SharePointError.SPError)
         {
             try
@@ -347,9 +343,8 @@ namespace AutoMate.Plugins.SharePoint
         {
             if (string.IsNullOrWhiteSpace(permissions))
                 return permissions;
-            var kinds = typeof(PermissionTypes).GetFields(BindingFlags.Public | BindingFlags.Static);
             return string.Join(",", permissions.Split(',').Select(permission => permission.Trim()).Select(permission =>
-                kinds.FirstOrDefault(kind => string.Equals(kind.GetCustomAttribute<EnumMarkupAttribute>()?.Parameter, permission, StringComparison.OrdinalIgnoreCase))?.Name ?? permission));
+                EnumParameters.TryParse(typeof(PermissionTypes), permission, out object kind) ? kind.ToString() : permission));
         }
 
         /// <summary>

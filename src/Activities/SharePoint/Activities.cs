@@ -473,14 +473,7 @@ public class CreateSessionActivity : ActivityInfo
     {
         var settings = (CreateSessionBinder)binder;
         var server = Utilities.CreateServerConstruct(settings);
-        try
-        {
-            Utilities.CreateClient(server).ValidateSessionAuthentication();
-        }
-        catch (System.Exception e) when (!(e is AutoMateException))
-        {
-            throw Utilities.ToActivityException(e, SharePointError.ConnectionFailed);
-        }
+        Utilities.OnServer(() => Utilities.CreateClient(server).ValidateSessionAuthentication(), SharePointError.ConnectionFailed);
         context.SetSession(settings.SessionName, server);
     }
 }
