@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using AutoMate.Plugins.SharePoint.Actions;
 using Xunit;
+using static Tests.Steps;
 
 namespace Tests
 {
@@ -15,7 +16,7 @@ namespace Tests
         /// <summary>Uploads with the options into a new folder of Documents and gives what it holds then.</summary>
         private string[] Up(TempFolder temp, string folder, string mask, string options = "")
         {
-            sp.Open().Ok(FileTests.Step("upload_file", $"SOURCE=\"{temp.Root}/{mask}\" DEST=\"Documents/{folder}\" {options}"));
+            sp.Open().Ok(Step("upload_file", $"SOURCE=\"{temp.Root}/{mask}\" DEST=\"Documents/{folder}\" {options}"));
             return FileTests.Remote(sp, FileTests.Docs + "/" + folder);
         }
 
@@ -24,7 +25,7 @@ namespace Tests
         {
             using (var temp = new TempFolder())
             {
-                sp.Open().Ok(FileTests.Step("download_file", $"DEST=\"{temp.Root}\" {options}"));
+                sp.Open().Ok(Step("download_file", $"DEST=\"{temp.Root}\" {options}"));
                 return temp.Files();
             }
         }
@@ -70,7 +71,7 @@ namespace Tests
             var runner = sp.Open();
             using (var temp = new TempFolder("a.txt"))
             {
-                string step = FileTests.Step("upload_file", $"SOURCE=\"{temp.Root}/*\" DEST=\"Documents/again\" RESULTDATASET=\"up\"");
+                string step = Step("upload_file", $"SOURCE=\"{temp.Root}/*\" DEST=\"Documents/again\" RESULTDATASET=\"up\"");
                 runner.Ok(step);
                 runner.Fails(step, SharePointError.NoFilesWereUploaded);
                 Assert.Single(runner.Ok(step.Replace("\">", "\" OVERWRITE=\"yes\">")).Datasets["up"].Rows);
@@ -98,7 +99,7 @@ namespace Tests
             Assert.Equal(new[] { "a.txt", "c.log" }, Down("SOURCE=\"Documents/pick/*\" EXCLUDE=\"b*\""));
             Assert.Equal(new[] { "a.txt", "b.txt", "c.log" }, Down("SOURCE=\"Documents/pick/*\" EXCLUDE=\"^b\\d\" RE=\"yes\""));
             Assert.Equal(4, Down("SOURCE=\"Documents/pick/*\" ISNEWERTHAN=\"2010-01-01\" ISOLDERTHAN=\"2100-01-01\"").Length);
-            sp.Open().Fails(FileTests.Step("download_file", $"SOURCE=\"Documents/pick/*\" DEST=\"{Path.GetTempPath()}\" ISOLDERTHAN=\"2010-01-01\""), SharePointError.NoFilesWereDownloaded);
+            sp.Open().Fails(Step("download_file", $"SOURCE=\"Documents/pick/*\" DEST=\"{Path.GetTempPath()}\" ISOLDERTHAN=\"2010-01-01\""), SharePointError.NoFilesWereDownloaded);
         }
 
         [Fact]
@@ -109,7 +110,7 @@ namespace Tests
             var runner = sp.Open();
             using (var temp = new TempFolder())
             {
-                string step = FileTests.Step("download_file", $"SOURCE=\"Documents/keep/*\" DEST=\"{temp.Root}\"");
+                string step = Step("download_file", $"SOURCE=\"Documents/keep/*\" DEST=\"{temp.Root}\"");
                 temp.Write("a.txt", "local");
                 runner.Fails(step, SharePointError.NoFilesWereDownloaded);
                 runner.Ok(step.Replace("\">", "\" OVERWRITE=\"yes\">"));

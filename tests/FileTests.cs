@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using AutoMate.Plugins.SharePoint.Actions;
 using Xunit;
+using static Tests.Steps;
 
 namespace Tests
 {
@@ -43,9 +44,6 @@ namespace Tests
         private readonly SharePointFixture sp;
 
         public FileTests(SharePointFixture fixture) => sp = fixture;
-
-        public static string Step(string activity, string attributes, string children = "") =>
-            $"<AMSHAREPOINT ACTIVITY=\"{activity}\" SESSION=\"SP\" {attributes}>{children}</AMSHAREPOINT>";
 
         /// <summary>The files below a folder of the farm, as sorted paths relative to it.</summary>
         public static string[] Remote(SharePointFixture sp, string folder) =>

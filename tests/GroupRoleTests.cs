@@ -3,6 +3,7 @@ using AutoMate.Core;
 using AutoMate.Plugins.SharePoint.Actions;
 using SharePointStandIn;
 using Xunit;
+using static Tests.Steps;
 
 namespace Tests
 {

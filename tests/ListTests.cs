@@ -2,6 +2,7 @@ using System.Linq;
 using System.Security;
 using AutoMate.Plugins.SharePoint.Actions;
 using Xunit;
+using static Tests.Steps;
 
 namespace Tests
 {
@@ -11,9 +12,6 @@ namespace Tests
         private readonly SharePointFixture sp;
 
         public ListTests(SharePointFixture fixture) => sp = fixture;
-
-        private static string Step(string activity, string attributes, string children = "") =>
-            $"<AMSHAREPOINT ACTIVITY=\"{activity}\" SESSION=\"SP\" {attributes}>{children}</AMSHAREPOINT>";
 
         private static string Caml(string xml) => SecurityElement.Escape(xml);
 

@@ -5,6 +5,7 @@ using AutoMate.Core;
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.Types;
 using Xunit;
+using static Tests.Steps;
 
 namespace Tests
 {
@@ -16,9 +17,6 @@ namespace Tests
 
         private string OnSite(string activity, string attributes) =>
             $"<AMSHAREPOINT ACTIVITY=\"{activity}\" SITEURL=\"{sp.SiteUrl}\" {attributes} />";
-
-        private static string Session(string activity, string attributes, string children = "") =>
-            $"<AMSHAREPOINT ACTIVITY=\"{activity}\" SESSION=\"SP\" {attributes}>{children}</AMSHAREPOINT>";
 
         private const string Cell = "<CellDataConstruct Name=\"Title\" Value=\"One\" />";
 
@@ -38,8 +36,8 @@ namespace Tests
         public void ListAuditLogsGivesWhenWhoWhatAndWhereOfTheChanges()
         {
             var runner = sp.Open();
-            runner.Ok(Session("create_list", "LIST=\"Audited\""));
-            runner.Ok(Session("add_listitem", "LIST=\"Audited\"", Cell));
+            runner.Ok(Step("create_list", "LIST=\"Audited\""));
+            runner.Ok(Step("add_listitem", "LIST=\"Audited\"", Cell));
             var log = runner.Ok(OnSite("list_auditlogs", "RESULTDATASET=\"log\"")).Datasets["log"].Rows;
             var list = log.Single(r => (string)r["Event"] == "Create" && (string)r["ItemType"] == "List" && (string)r["Location"] == "/sites/team/Lists/Audited");
             Assert.Equal(SharePointFixture.User, list["User"]);
@@ -62,9 +60,9 @@ namespace Tests
         {
             var runner = sp.Open();
             var (file, copy) = (NewFile(), sp.SiteUrl + "-copy");
-            runner.Ok(Session("create_list", "LIST=\"Kept\""));
+            runner.Ok(Step("create_list", "LIST=\"Kept\""));
             runner.Ok(OnSite("backup_site", $"BACKUPFILE=\"{file}\""));
-            runner.Ok(Session("delete_list", "LIST=\"Kept\""));
+            runner.Ok(Step("delete_list", "LIST=\"Kept\""));
             runner.Ok(OnSite("restore_site", $"RESTOREURL=\"{copy}\" BACKUPFILE=\"{file}\""));
             var lists = runner.Ok($"<AMSHAREPOINT ACTIVITY=\"get_lists\" {sp.Custom.Replace(sp.SiteUrl, copy)} RESULTDATASET=\"lists\" />");
             Assert.Contains("Kept", lists.Column("lists", "Title"));
@@ -103,8 +101,8 @@ namespace Tests
         public void CreateUserAlertWatchesAListOrOneOfItsItems()
         {
             var runner = sp.Open();
-            runner.Ok(Session("create_list", "LIST=\"Watched\""));
-            runner.Ok(Session("add_listitem", "LIST=\"Watched\"", Cell));
+            runner.Ok(Step("create_list", "LIST=\"Watched\""));
+            runner.Ok(Step("add_listitem", "LIST=\"Watched\"", Cell));
             runner.Ok(OnSite("create_useralert", "USER=\"alice\" LIST=\"Watched\" TITLE=\"On list\""));
             runner.Ok(OnSite("create_useralert", "USER=\"alice\" LIST=\"Watched\" ITEMID=\"1\" TITLE=\"On item\" TYPE=\"sms\" EVENT=\"modify\" FREQUENCY=\"daily\""));
             var onList = Alert(runner, "USER=\"alice\"", "On list");

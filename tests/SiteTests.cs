@@ -2,6 +2,7 @@ using System.Linq;
 using AutoMate.Plugins.SharePoint.Actions;
 using SharePointStandIn;
 using Xunit;
+using static Tests.Steps;
 
 namespace Tests
 {
@@ -11,9 +12,6 @@ namespace Tests
         protected readonly SharePointFixture sp;
 
         protected FarmTests(SharePointFixture fixture) => sp = fixture;
-
-        protected static string Step(string activity, string attributes, string children = "") =>
-            $"<AMSHAREPOINT ACTIVITY=\"{activity}\" SESSION=\"SP\" {attributes}>{children}</AMSHAREPOINT>";
 
         protected Web Root => sp.Farm.FindWeb(sp.SiteUrl);
     }

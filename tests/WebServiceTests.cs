@@ -30,7 +30,7 @@ namespace Tests
         }
 
         private static string Step(string activity, string attributes, string children = "") =>
-            $"<AMSHAREPOINT ACTIVITY=\"{activity}\" SESSION=\"S7\" {attributes}>{children}</AMSHAREPOINT>";
+            Steps.Step(activity, attributes, children, "S7");
 
         private static string Cell(string name, string value) => $"<CellDataConstruct Name=\"{name}\" Value=\"{value}\" />";
 

@@ -47,6 +47,10 @@ namespace Tests
 
     public static class Steps
     {
+        /// <summary>The AML of one step on the given session.</summary>
+        public static string Step(string activity, string attributes, string children = "", string session = "SP") =>
+            $"<AMSHAREPOINT ACTIVITY=\"{activity}\" SESSION=\"{session}\" {attributes}>{children}</AMSHAREPOINT>";
+
         /// <summary>Runs one step, which must succeed.</summary>
         public static StepResult Ok(this TaskRunner runner, string aml)
         {
