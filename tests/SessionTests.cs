@@ -1,3 +1,6 @@
+using System.Linq;
+using System.Net;
+using System.Net.Security;
 using AutoMate.Plugins;
 using AutoMate.Plugins.SharePoint.Actions;
 using AutoMate.Plugins.SharePoint.Constructs;
@@ -26,6 +29,17 @@ namespace Tests
             runner.Fails($"<AMSHAREPOINT ACTIVITY=\"create_session\" SESSION=\"BAD\" SITE=\"{sp.SiteUrl}\" AUTHTYPE=\"basic\" USERNAME=\"alice\" PASSWORD=\"wrong\" />", SharePointError.UnAuthorized);
             runner.Fails($"<AMSHAREPOINT ACTIVITY=\"create_session\" SESSION=\"BAD\" SITE=\"{sp.SiteUrl}/nowhere\" AUTHTYPE=\"basic\" USERNAME=\"alice\" PASSWORD=\"{SharePointFixture.Password}\" />", SharePointError.ConnectionFailed);
             Assert.False(runner.Context.Sessions.ContainsKey("BAD"));
+        }
+
+        /// <summary>A session that ignores its server's certificate leaves every other host's certificate checked.</summary>
+        [Fact]
+        public void IgnoringTheServerCertificateHoldsForTheSessionsHostAlone()
+        {
+            sp.Open().Ok($"<AMSHAREPOINT ACTIVITY=\"create_session\" SESSION=\"IGN\" {sp.Custom} IGNOREINVALIDCERTIFICATE=\"yes\" />");
+            bool Accepted(string url) => ServicePointManager.ServerCertificateValidationCallback.GetInvocationList().Cast<RemoteCertificateValidationCallback>()
+                .Any(check => check(WebRequest.Create(url), null, null, SslPolicyErrors.RemoteCertificateChainErrors));
+            Assert.True(Accepted(sp.SiteUrl.Replace("http:", "https:")));
+            Assert.False(Accepted("https://elsewhere.example/"));
         }
 
         [Fact]

@@ -246,12 +246,15 @@ namespace Tests
         }
 
         [Fact]
-        public void CreateRenameAndDeleteFolderWorkAtTheLibrarysRoot()
+        public void CreateRenameAndDeleteFolderWorkAtTheLibrarysRootOrInAGivenFolder()
         {
             var runner = Open();
             runner.Ok(Step("create_folder", "LIBRARY=\"Documents\" FOLDER=\"Made7\""));
             runner.Ok(Step("rename_folder", "LIBRARY=\"Documents\" FOLDER=\"Made7\" NEWNAME=\"Renamed7\""));
             Assert.IsType<Folder>(sp.Farm.FindEntry(Docs + "/Renamed7"));
+            runner.Ok(Step("create_folder", $"LIBRARY=\"Documents\" FOLDER=\"Inner7\" URL=\"{Docs}/Renamed7\""));
+            runner.Ok(Step("rename_folder", $"LIBRARY=\"Documents\" FOLDER=\"Inner7\" NEWNAME=\"Moved7\" URL=\"{Docs}/Renamed7\""));
+            Assert.Equal(new[] { "Moved7" }, Web.GetFolder(Docs + "/Renamed7").Folders.Select(f => f.Name));
             runner.Ok(Step("delete_folder", $"FOLDER=\"{Docs}/Renamed7\""));
             Assert.Null(sp.Farm.FindEntry(Docs + "/Renamed7"));
             runner.Fails(Step("delete_folder", $"FOLDER=\"{Docs}/Renamed7\""), SharePointError.FolderNotExist);

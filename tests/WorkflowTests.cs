@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
 using AutoMate.Core;
+using AutoMate.Plugins;
+using AutoMate.Plugins.SharePoint.Binders.SharePoint;
+using AutoMate.Plugins.SharePoint.Data;
 using AutoMate.Plugins.SharePoint.Actions;
 using SharePointStandIn;
 using Xunit;
@@ -35,6 +38,14 @@ namespace Tests
             Assert.Equal(5, instance.Properties["Days"]);
             Assert.Equal("7", instance.Properties["Note"]);
             runner.Fails(Step("start_workflow", "WORKFLOWNAME=\"Missing\" RESULTVARIABLE=\"run\""), SharePointError.WorkflowNotExist);
+
+            // Parameters deleted in the step and saved back into it stay deleted.
+            var step = AmlParam.Parse(Step("start_workflow", "WORKFLOWNAME=\"Site Review\"", "<Parameter Name=\"Days\" Value=\"5\" />"));
+            var binder = (StartWorkflowBinder)runner.FindActivity(step).CreateBinder();
+            binder.Load(step, runner.Context);
+            binder.WorkflowParameters.Clear();
+            binder.Save(step, runner.Context);
+            Assert.Empty(step.GetObjects<Parameter>());
         }
 
         [Fact]

@@ -684,7 +684,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                 }
                 else
                 {
-                    var fileInfo = SP.File.OpenBinaryDirect(clientContext, serverRelativeUrl);
+                    using (var fileInfo = SP.File.OpenBinaryDirect(clientContext, serverRelativeUrl))
                     using (var fileStream = new FileStream(fileName, FileMode.Create))
                     {
                         CopyStream(fileInfo.Stream, fileStream);
@@ -1091,7 +1091,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                 }
                 else
                 {
-                    var fileInfo = SP.File.OpenBinaryDirect(clientContext, attachmentUrl);
+                    using (var fileInfo = SP.File.OpenBinaryDirect(clientContext, attachmentUrl))
                     using (var fileStream = new FileStream(fileName, FileMode.Create))
                     {
                         CopyStream(fileInfo.Stream, fileStream);
@@ -2111,7 +2111,9 @@ namespace AutoMate.Plugins.SharePoint.Client
 
         private bool CertificateValidationCallBack(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {
-            if (_sharePointServer.IgnoreServerCertificate)
+            // The handler is process-wide, so the certificate is ignored only for this server's host.
+            var request = sender as HttpWebRequest;
+            if (_sharePointServer.IgnoreServerCertificate && request != null && request.RequestUri.Host.Equals(new Uri(_sharePointServer.SiteURL).Host, StringComparison.OrdinalIgnoreCase))
                 return true;
 
             // If there are no errors, it is a valid certificate; in all other cases, reject it.
@@ -2196,7 +2198,8 @@ namespace AutoMate.Plugins.SharePoint.Client
             {
                 if (webEx.Response != null)
                 {
-                    return webEx.Response.Headers.AllKeys.Contains("MicrosoftSharepointTeamServices", StringComparer.InvariantCultureIgnoreCase);
+                    using (webEx.Response)
+                        return webEx.Response.Headers.AllKeys.Contains("MicrosoftSharepointTeamServices", StringComparer.InvariantCultureIgnoreCase);
                 }
                 return false;
             }

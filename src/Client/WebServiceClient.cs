@@ -473,11 +473,18 @@ namespace AutoMate.Plugins.SharePoint.Client
                 }
 
                 // DescribeList reads isListItems inside site_OnColumn to drop columns that have no
-                // ColumnName. The flag is instance state, so it must be reset right after the
-                // call. This also means two calls on the same instance must not overlap.
+                // ColumnName. The flag is instance state, so it is reset after the call, even when
+                // it fails. This also means two calls on the same instance must not overlap.
                 this.isListItems = true;
-                List<FieldConstruct> fields = DescribeList(title);
-                this.isListItems = false;
+                List<FieldConstruct> fields;
+                try
+                {
+                    fields = DescribeList(title);
+                }
+                finally
+                {
+                    this.isListItems = false;
+                }
 
                 IEnumerable<string> fieldColumns = fields.Select(n => n.InternalName);
                 // Only the internal names of the described columns are requested. A column
@@ -502,11 +509,11 @@ namespace AutoMate.Plugins.SharePoint.Client
                         for (int j = 0; j < spItem.FieldCount; j++)
                         {
                             spItem.FieldIndex = j;
-                            // Every "ows" and every underscore is removed from the field name, not
-                            // just the prefix. Example: "ows_Title" becomes "Title" and
-                            // "ows_Due_Date" becomes "DueDate". Two names that reduce to the same
-                            // key would make rowData.Add throw on the duplicate.
-                            string fieldName = spItem.FieldName.Replace("ows", string.Empty).Replace("_", string.Empty);
+                            // The "ows_" prefix and every underscore are removed from the field
+                            // name. Example: "ows_Title" becomes "Title" and "ows_Due_Date" becomes
+                            // "DueDate". Two names that reduce to the same key would make
+                            // rowData.Add throw on the duplicate.
+                            string fieldName = (spItem.FieldName.StartsWith("ows_") ? spItem.FieldName.Substring(4) : spItem.FieldName).Replace("_", string.Empty);
                             if (!dCols.ContainsKey(fieldName))
                                 dCols.Add(fieldName, string.Empty);
 
@@ -762,9 +769,8 @@ namespace AutoMate.Plugins.SharePoint.Client
                     string title2 = string.Empty;
                     string documentName = string.Empty;
                     this.GetTitleandDocumentName(subFolderPath, out title2, out documentName);
-                    // The subfolder is built from the parsed title and name, joined with the
-                    // platform directory separator.
-                    spdata.Config(string.Format("Subfolder={0}{1}{2}", title2, Path.DirectorySeparatorChar, documentName));
+                    // The subfolder is built from the parsed title and name, joined with a slash.
+                    spdata.Config(string.Format("Subfolder={0}{1}{2}", title2, Path.AltDirectorySeparatorChar, documentName));
                 }
 
                 spdata.OnDocument += new Spdocuments.OnDocumentHandler(documents_OnItem);
@@ -1000,6 +1006,9 @@ namespace AutoMate.Plugins.SharePoint.Client
             using (Spdocuments spdata = new Spdocuments(License))
             {
                 Connect(spdata);
+                // In a given folder, the library path is the folder's path below the site.
+                if (!String.IsNullOrWhiteSpace(folderUrl))
+                    this.GetTitleandDocumentName(folderUrl.TrimEnd(Path.AltDirectorySeparatorChar) + Path.AltDirectorySeparatorChar + folderName, out title, out folderName);
                 spdata.DocumentLibrary = title;
                 spdata.AddFolder(folderName);
             }
@@ -1034,6 +1043,9 @@ namespace AutoMate.Plugins.SharePoint.Client
             using (Spdocuments spdata = new Spdocuments(License))
             {
                 Connect(spdata);
+                // In a given parent folder, the library path is the parent's path below the site.
+                if (!String.IsNullOrWhiteSpace(parentFolderUrl))
+                    this.GetTitleandDocumentName(parentFolderUrl.TrimEnd(Path.AltDirectorySeparatorChar) + Path.AltDirectorySeparatorChar + folderName, out title, out folderName);
                 spdata.DocumentLibrary = title;
                 spdata.Rename(folderName, newName);
             }

@@ -101,8 +101,8 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
         public override void Load(AmlParam p, IContext context)
         {
             base.Load(p, context);
-            // The scope comes from key presence alone: LIST with ITEMID means list item, and LIST
-            // alone means list. With no LIST the scope keeps whatever value it already had.
+            // The scope comes from key presence alone: LIST with ITEMID means list item, LIST
+            // alone means list, and no LIST means site.
             if (p.Has(PList))
             {
                 if (p.Has(PItemId))
@@ -110,6 +110,8 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
                 else
                     PermissionTo = PermissionObject.List;
             }
+            else
+                PermissionTo = PermissionObject.Site;
             List = p.GetString(PList);
             ItemId = p.GetString(PItemId);
             Name = p.GetString(PName);

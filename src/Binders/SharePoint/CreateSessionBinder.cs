@@ -515,9 +515,9 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
             if (ProxyType == ProxyType.Http)
             {
                 ProxyServer = p.GetString(PProxyServer);
-                // Authentication is taken as on only when both user and password keys exist; a
-                // user alone loads no proxy account.
-                if (p.Has(PProxyUser) && p.Has(PProxyPassword))
+                // Authentication is taken as on when the user key exists; Save leaves out an empty
+                // password.
+                if (p.Has(PProxyUser))
                 {
                     UseAuth = true;
                     ProxyUser = p.GetString(PProxyUser);
@@ -647,8 +647,7 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
                     {
                         p.Set(PProxyPort, ProxyPort);
                     }
-                    // Proxy user and password must both be written for Load to switch UseAuth back
-                    // on.
+                    // The proxy user is written for Load to switch UseAuth back on.
                     if (UseAuth)
                     {
                         p.Set(PProxyUser, ProxyUser);

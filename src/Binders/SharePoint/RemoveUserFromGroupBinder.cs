@@ -383,13 +383,15 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
             //Required parameters
             if (p.Has(PList))
             {
-                // An ITEMID key means item level, but only together with LIST. An ITEMID without
-                // LIST leaves PermissionFrom untouched.
+                // An ITEMID key means item level, but only together with LIST. Without LIST the
+                // scope is the site.
                 if (p.Has(PItemId))
                     PermissionFrom = PermissionObject.ListItem;
                 else
                     PermissionFrom = PermissionObject.List;
             }
+            else
+                PermissionFrom = PermissionObject.Site;
 
             // Both keys are read regardless of mode, so switching mode in the editor keeps the
             // values last stored.

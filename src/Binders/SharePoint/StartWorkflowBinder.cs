@@ -160,11 +160,11 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
             }
             p.Set(PResultVariable, ResultVariable);
 
-            // Existing objects are replaced only when there are parameters. With an empty
-            // collection, any objects already on p are left in place.
+            // Existing objects are always removed, so parameters deleted since the last save do
+            // not come back; the current ones are added when there are any.
+            p.RemoveObjects();
             if (WorkflowParameters.Count > 0)
             {
-                p.RemoveObjects();
                 p.AddObjects(WorkflowParameters);
             }
         }

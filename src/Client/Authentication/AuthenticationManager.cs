@@ -251,6 +251,7 @@ namespace AutoMate.Plugins.SharePoint.Client.Authentication
                 // count check below.
                 authForm.ShowDialog();
                 browser.Dispose();
+                authForm.Dispose();
             });
 
             // Show the web browser control to allow the user to enter the login credentials

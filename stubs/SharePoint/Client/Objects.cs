@@ -103,10 +103,11 @@ namespace Microsoft.SharePoint.Client
         public string LookupValue { get; set; }
     }
 
-    public class FileInformation
+    public class FileInformation : IDisposable
     {
         internal FileInformation(Stream stream) { Stream = stream; }
         public Stream Stream { get; }
+        public void Dispose() => Stream.Dispose();
     }
 
     /// <summary>A set of PermissionKind values.</summary>
