@@ -103,9 +103,9 @@ namespace Tests
         {
             var runner = Open();
             Web.AddList("Draft7", "", 100).AddField("<Field Type='Text' Name='Old' />", false);
-            runner.Ok(Step("update_list", "LIST=\"Draft7\" NEWTITLE=\"Final7\" DESC=\"Kept\" REMOVECOLUMNS=\"Old\"", "<ColumnConstruct SchemaXml=\"&lt;Field Type='Text' Name='Owner' /&gt;\" />"));
+            runner.Ok(Step("update_list", "LIST=\"Draft7\" NEWTITLE=\"Final7\" DESC=\"Kept\" QUICKLAUNCH=\"off\" REMOVECOLUMNS=\"Old\"", "<ColumnConstruct SchemaXml=\"&lt;Field Type='Text' Name='Owner' /&gt;\" />"));
             var list = Web.GetList("Final7");
-            Assert.Equal("Kept", list.Description);
+            Assert.Equal(("Kept", false), (list.Description, list.OnQuickLaunch));
             Assert.Equal(new[] { "Owner" }, list.Fields.Where(f => !f.FromBaseType).Select(f => f.InternalName));
         }
 

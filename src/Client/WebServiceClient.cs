@@ -357,12 +357,12 @@ namespace AutoMate.Plugins.SharePoint.Client
                     spSite.UpdateList(spList.Title, "Description", spList.Description);
                 }
 
-                // An empty QuickLaunch leaves the setting alone. A value that maps to neither On
-                // nor Off also changes nothing.
+                // An empty QuickLaunch leaves the setting alone. As in the object model client's
+                // UpdateList, "yes" turns it on and any other value off.
                 if (!String.IsNullOrEmpty(spList.QuickLaunch))
                 {
                     QuickLaunchOptions quickLaunchOption = 
-                        spList.QuickLaunch.StringToEnum<QuickLaunchOptions>(QuickLaunchOptions.DefaultValue);
+                        spList.QuickLaunch.Equals("yes", StringComparison.OrdinalIgnoreCase) ? QuickLaunchOptions.On : QuickLaunchOptions.Off;
                     if (quickLaunchOption == QuickLaunchOptions.On)
                         spSite.UpdateList(spList.Title, "OnQuickLaunch", "true");
                     if (quickLaunchOption == QuickLaunchOptions.Off)
