@@ -374,28 +374,28 @@ namespace AutoMate.Plugins.SharePoint.Actions
             exceptions.Add(new DatasetPopulationException());
             // Each SharePointError code appears here exactly once. When adding a new code, also
             // register it here with its message, or it will be missing from the declared list.
-            exceptions.Add(new ActivityException(SharePointError.ConnectionFailed, (string)R.ErrorConnectionFailed));
-            exceptions.Add(new ActivityException(SharePointError.UnAuthorized, (string)R.ErrorUnAuthorized));
-            exceptions.Add(new ActivityException(SharePointError.WrongUrl, (string)R.ErrorWrongUrl));
-            exceptions.Add(new ActivityException(SharePointError.WrongTitle, (string)R.ErrorWrongTitle));
-            exceptions.Add(new ActivityException(SharePointError.WorkflowNotExist, (string)R.ErrorWorkflowNotExist));
-            exceptions.Add(new ActivityException(SharePointError.ViewNotExist, (string)R.ErrorViewNotExist));
-            exceptions.Add(new ActivityException(SharePointError.ItemNotExist, (string)R.ErrorItemNotExist));
-            exceptions.Add(new ActivityException(SharePointError.InvalidWorkflowID, (string)R.ErrorInvalidWorkflowID));
-            exceptions.Add(new ActivityException(SharePointError.InvalidWorkflowInstanceID, (string)R.ErrorInvalidWorkflowInstanceID));
-            exceptions.Add(new ActivityException(SharePointError.GroupNotFound, (string)R.ErrorGroupNotFound));
-            exceptions.Add(new ActivityException(SharePointError.RoleNotFound, (string)R.ErrorRoleNotFound));
-            exceptions.Add(new ActivityException(SharePointError.ListAlreadyExist, (string)R.ErrorListAlreadyExist));
-            exceptions.Add(new ActivityException(SharePointError.GroupAlreadyExist, (string)R.ErrorGroupAlreadyExist));
-            exceptions.Add(new ActivityException(SharePointError.RoleAlreadyExist, (string)R.ErrorRoleAlreadyExist));
-            exceptions.Add(new ActivityException(SharePointError.FileNotExist, (string)R.ErrorFileNotExist));
-            exceptions.Add(new ActivityException(SharePointError.FileAlreadyExist, (string)R.ErrorFileAlreadyExist));
-            exceptions.Add(new ActivityException(SharePointError.FolderNotExist, (string)R.ErrorFolderNotExist));
-            exceptions.Add(new ActivityException(SharePointError.NoFilesWereUploaded, (string)R.ErrorNoFilesWereUploaded));
-            exceptions.Add(new ActivityException(SharePointError.NoFilesWereDownloaded, (string)R.ErrorNoFilesWereDownloaded));
+            exceptions.Add(new ActivityException(SharePointError.ConnectionFailed, R.ErrorConnectionFailed));
+            exceptions.Add(new ActivityException(SharePointError.UnAuthorized, R.ErrorUnAuthorized));
+            exceptions.Add(new ActivityException(SharePointError.WrongUrl, R.ErrorWrongUrl));
+            exceptions.Add(new ActivityException(SharePointError.WrongTitle, R.ErrorWrongTitle));
+            exceptions.Add(new ActivityException(SharePointError.WorkflowNotExist, R.ErrorWorkflowNotExist));
+            exceptions.Add(new ActivityException(SharePointError.ViewNotExist, R.ErrorViewNotExist));
+            exceptions.Add(new ActivityException(SharePointError.ItemNotExist, R.ErrorItemNotExist));
+            exceptions.Add(new ActivityException(SharePointError.InvalidWorkflowID, R.ErrorInvalidWorkflowID));
+            exceptions.Add(new ActivityException(SharePointError.InvalidWorkflowInstanceID, R.ErrorInvalidWorkflowInstanceID));
+            exceptions.Add(new ActivityException(SharePointError.GroupNotFound, R.ErrorGroupNotFound));
+            exceptions.Add(new ActivityException(SharePointError.RoleNotFound, R.ErrorRoleNotFound));
+            exceptions.Add(new ActivityException(SharePointError.ListAlreadyExist, R.ErrorListAlreadyExist));
+            exceptions.Add(new ActivityException(SharePointError.GroupAlreadyExist, R.ErrorGroupAlreadyExist));
+            exceptions.Add(new ActivityException(SharePointError.RoleAlreadyExist, R.ErrorRoleAlreadyExist));
+            exceptions.Add(new ActivityException(SharePointError.FileNotExist, R.ErrorFileNotExist));
+            exceptions.Add(new ActivityException(SharePointError.FileAlreadyExist, R.ErrorFileAlreadyExist));
+            exceptions.Add(new ActivityException(SharePointError.FolderNotExist, R.ErrorFolderNotExist));
+            exceptions.Add(new ActivityException(SharePointError.NoFilesWereUploaded, R.ErrorNoFilesWereUploaded));
+            exceptions.Add(new ActivityException(SharePointError.NoFilesWereDownloaded, R.ErrorNoFilesWereDownloaded));
             // SPError is the general error code, listed after the specific ones.
-            exceptions.Add(new ActivityException(SharePointError.SPError, (string)R.ErrorSPError));
-            exceptions.Add(new ActivityException(SharePointError.ActivityNotSupported, (string)R.ErrorActivityNotSupported));
+            exceptions.Add(new ActivityException(SharePointError.SPError, R.ErrorSPError));
+            exceptions.Add(new ActivityException(SharePointError.ActivityNotSupported, R.ErrorActivityNotSupported));
         }
 
         /// <summary>
