@@ -38,7 +38,7 @@ namespace AutoMate.Plugins.SharePoint
             // the result is that fragment alone.
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
-            string strProvider = p.GetString( "PROVIDER" );
+            string strProvider = p.GetString( Parameters.ParamProvider );
 
             // An unrecognised or missing PROVIDER string falls back to Custom, which means the
             // site URL branch is taken.
@@ -55,7 +55,7 @@ namespace AutoMate.Plugins.SharePoint
             // is described by its session name.
             if( providerType == Provider.Custom )
             {
-                string siteurl = p.GetString( "SITE" );
+                string siteurl = p.GetString( Parameters.ParamSiteUrl );
                 sb.Append( string.Format( AutoMate_Resources.ActivitySDSharePoint_SITEURL, siteurl ) );
             }
             else
@@ -77,7 +77,7 @@ namespace AutoMate.Plugins.SharePoint
             // The filter entry comes first so it sits at the top of a selection list, ahead of the
             // enum names.
             if (returnFilter)
-                yield return "Doesn't matter";
+                yield return Parameters.Default_DefaultFilter;
 
             // Names come in the enum's declared order; the sequence is lazy, so nothing is read
             // until it is enumerated.
@@ -95,7 +95,7 @@ namespace AutoMate.Plugins.SharePoint
         public static IEnumerable<string> GetQuickLaunchOptions(bool returnFilter)
         {
             if (returnFilter)
-                yield return "Doesn't matter";
+                yield return Parameters.Default_DefaultFilter;
 
             foreach (string name in Enum.GetNames(typeof(QuickLaunchOptions)))
             {
