@@ -38,11 +38,9 @@ namespace AutoMate.Plugins.SharePoint
             // the result is that fragment alone.
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
-            string strProvider = p.GetString( Parameters.ParamProvider );
-
             // An unrecognised or missing PROVIDER string falls back to Custom, which means the
             // site URL branch is taken.
-            Provider providerType = AutoMate.Utilities.v11.StringUtilities.StringToEnum<Provider>( strProvider, Provider.Custom );
+            Provider providerType = AutoMate.Utilities.v11.StringUtilities.StringToEnum<Provider>( p.GetString( Parameters.ParamProvider ), Provider.Custom );
 
             // A session on the action overrides whatever provider the PROVIDER parameter named, so
             // the session name wins over a site URL.
@@ -55,13 +53,11 @@ namespace AutoMate.Plugins.SharePoint
             // is described by its session name.
             if( providerType == Provider.Custom )
             {
-                string siteurl = p.GetString( Parameters.ParamSiteUrl );
-                sb.Append( string.Format( AutoMate_Resources.ActivitySDSharePoint_SITEURL, siteurl ) );
+                sb.Append( string.Format( AutoMate_Resources.ActivitySDSharePoint_SITEURL, p.GetString( Parameters.ParamSiteUrl ) ) );
             }
             else
             {
-                string sessionname = action.GetSessionName( p );
-                sb.Append( string.Format( AutoMate_Resources.ActivitySDSharePoint_SESSION, sessionname ) );
+                sb.Append( string.Format( AutoMate_Resources.ActivitySDSharePoint_SESSION, action.GetSessionName( p ) ) );
             }
 
             return sb.ToString( );
