@@ -418,7 +418,7 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
             base.Save(p, context);
 
             //Required parameters
-            if (PermissionFrom != 0)
+            if (PermissionFrom != PermissionObject.Site)
             {
                 p.Set(PList, List);
                 // ITEMID is written only at item level, so Load can tell item level apart from
@@ -538,9 +538,9 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
             //Required parameters
             p.Set(PUrl, URL);
             p.Set(PDestination, Destination);
-            // Zero is the enum's default value. Leaving the key out in that case lets Load's
+            // None is the enum's default value. Leaving the key out in that case lets Load's
             // fallback supply None.
-            if(MoveOperation != 0)
+            if(MoveOperation != MoveOperationOptions.None)
             {
                 // The value is passed as Enum so that the Set overload for enums is used.
                 p.Set(PMoveOperation, (Enum)MoveOperation);             
