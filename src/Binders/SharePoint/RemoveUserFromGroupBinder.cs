@@ -542,8 +542,7 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
             // fallback supply None.
             if(MoveOperation != MoveOperationOptions.None)
             {
-                // The value is passed as Enum so that the Set overload for enums is used.
-                p.Set(PMoveOperation, (Enum)MoveOperation);             
+                p.Set(PMoveOperation, MoveOperation);             
             }
         }
     }
