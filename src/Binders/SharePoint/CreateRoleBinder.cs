@@ -80,8 +80,7 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
             {
                 if (String.IsNullOrWhiteSpace(Permission))
                     throw new MissingRequiredParameterException(PPermissions);
-                // Permission is already a string, so ToString returns the same text.
-                return Permission.ToString();
+                return Permission;
             }
         }
 

@@ -221,7 +221,7 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
                             // sort to [A, B] and index is 1, B's numeric value is saved.
                             Array.Sort(names);
                             int i = (int)Enum.Parse
-                                (typeof(Languages), names[(int)Language_Index].ToString());
+                                (typeof(Languages), names[(int)Language_Index]);
 
                             p.Set(PLanguage, i.ToString());
                         }
