@@ -258,9 +258,9 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
 
             //Load the saved field objects
             this.FieldList.Clear();
-            foreach (ColumnConstruct ut in p.GetObjects<ColumnConstruct>())
+            foreach (ColumnConstruct column in p.GetObjects<ColumnConstruct>())
             {
-                this.FieldList.Add(ut);
+                this.FieldList.Add(column);
             }
 
         }
