@@ -70,7 +70,7 @@ namespace AutoMate.Plugins.SharePoint.Binders.SharePoint
         public BoolFilter EnableFolderCreation { get { return _EnableFolderCreation; } set { _EnableFolderCreation = value; RaisePropertyChanged(nameof(EnableFolderCreation)); } }
 
         /// <summary>
-        /// Ennable Versioning property
+        /// Enable Versioning property
         /// </summary>
         public BoolFilter EnableVersioning { get { return _EnableVersioning; } set { _EnableVersioning = value; RaisePropertyChanged(nameof(EnableVersioning)); } }
 
