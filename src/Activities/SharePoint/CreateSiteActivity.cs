@@ -21,19 +21,19 @@ namespace AutoMate.Plugins.SharePoint.Activities.SharePoint
 		public override string GetStepDescription(AmlParam p)
 		{
 			string title = p.GetString(Parameters.ParamTitle);
-			string tmpType;
+			string templateType;
 
 			// Presence is checked with Has rather than emptiness. A TEMPLATETYPE key that is
 			// present but empty shows blank instead of falling back to Default_SiteTemplateType.
 			if (p.Has(Parameters.ParamTemplateType))
-				tmpType = p.GetString(Parameters.ParamTemplateType);
+				templateType = p.GetString(Parameters.ParamTemplateType);
 			else
-				tmpType = Parameters.Default_SiteTemplateType;
+				templateType = Parameters.Default_SiteTemplateType;
 
 			System.Text.StringBuilder description = new System.Text.StringBuilder();
 			// Title is {0} and the template is {1}. With no TEMPLATETYPE set, the summary shows
 			// "Blank Site : STS#1".
-			description.Append(string.Format(R.ActivitySDSharePointCreateSite, title, tmpType));
+			description.Append(string.Format(R.ActivitySDSharePointCreateSite, title, templateType));
 			description.Append(Utilities.GetSessionString(p, Action));
 
 			return description.ToString();
