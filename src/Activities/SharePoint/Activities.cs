@@ -459,10 +459,8 @@ public class CreateSessionActivity : ActivityInfo
     /// </summary>
     public override string GetStepDescription(AmlParam p)
     {
-        string name = Action.GetSessionName(p);
-
         // The SITE value is shown as given; no check is made that it is present.
-        return string.Format(R.ActivitySDSharePointCreateSession, name, p.GetString("SITE"));
+        return string.Format(R.ActivitySDSharePointCreateSession, Action.GetSessionName(p), p.GetString("SITE"));
     }
 
     /// <summary>
@@ -496,9 +494,7 @@ public class EndSessionActivity : ActivityInfo
     /// </summary>
     public override string GetStepDescription(AmlParam p)
     {
-        string name = Action.GetSessionName(p);
-
-        return string.Format(R.ActivitySDSharePointEndSession, name);
+        return string.Format(R.ActivitySDSharePointEndSession, Action.GetSessionName(p));
     }
 
     public override void Run(GenericBinder binder, IContext context)
