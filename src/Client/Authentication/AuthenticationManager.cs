@@ -119,7 +119,7 @@ namespace AutoMate.Plugins.SharePoint.Client.Authentication
         /// </summary>
         private string GetAccessToken(string endpoint, string clientId, string tenantId, AzureEnvironment azureEnvironment, ProxyConstruct proxy)
         {
-            IPublicClientApplication confidentialClient = PublicClientApplicationBuilder.Create(clientId)
+            IPublicClientApplication publicClient = PublicClientApplicationBuilder.Create(clientId)
                 .WithAuthority(azureEnvironment, tenantId, true)
                 .WithHttpClientFactory(new CustomMsalHttpClientFactory(proxy))
                 .Build();
@@ -129,11 +129,11 @@ namespace AutoMate.Plugins.SharePoint.Client.Authentication
             AuthenticationResult result;
             try
             {
-                var accounts = confidentialClient.GetAccountsAsync().GetAwaiter().GetResult();
+                var accounts = publicClient.GetAccountsAsync().GetAwaiter().GetResult();
                 // With no cached account, FirstOrDefault passes null. Silent acquisition then
                 // throws MsalUiRequiredException, so the first sign-in always takes the
                 // interactive branch.
-                result = confidentialClient.AcquireTokenSilent(scopes, accounts.FirstOrDefault())
+                result = publicClient.AcquireTokenSilent(scopes, accounts.FirstOrDefault())
                     .ExecuteAsync()
                     .GetAwaiter()
                     .GetResult();
@@ -142,7 +142,7 @@ namespace AutoMate.Plugins.SharePoint.Client.Authentication
             {
                 // The interactive call runs on the thread pool. Blocking on it from a UI thread
                 // with a synchronization context therefore does not deadlock.
-                var _ = Task.Run(async () => await confidentialClient.AcquireTokenInteractive(scopes).ExecuteAsync());
+                var _ = Task.Run(async () => await publicClient.AcquireTokenInteractive(scopes).ExecuteAsync());
                 result = _.ConfigureAwait(false).GetAwaiter().GetResult();
             }
             string accessToken = result.AccessToken;

@@ -11,7 +11,7 @@ namespace AutoMate.Plugins.SharePoint.Client.Authentication
     /// </summary>
     internal class CustomMsalHttpClientFactory : IMsalHttpClientFactory
     {
-        private readonly HttpClient s_httpClient;
+        private readonly HttpClient httpClient;
 
         public CustomMsalHttpClientFactory(ProxyConstruct proxy)
         {
@@ -31,17 +31,17 @@ namespace AutoMate.Plugins.SharePoint.Client.Authentication
                     UseProxy = true
                 };
 
-                s_httpClient = new HttpClient(httpClientHandler);
+                httpClient = new HttpClient(httpClientHandler);
             }
             else
             {
-                s_httpClient = new HttpClient();
+                httpClient = new HttpClient();
             }
         }
 
         public HttpClient GetHttpClient()
         {
-            return s_httpClient;
+            return httpClient;
         }
     }
 }
