@@ -40,8 +40,7 @@ namespace AutoMate.Plugins.SharePoint.Client.Authentication
             }
             else if (authMode == ObjectModelAuthMode.Basic)
             {
-                NetworkCredential credentials = new NetworkCredential(username, password, domain);
-                clientContext.Credentials = credentials;
+                clientContext.Credentials = new NetworkCredential(username, password, domain);
             }
             else if (authMode == ObjectModelAuthMode.Form)
             {
@@ -142,11 +141,10 @@ namespace AutoMate.Plugins.SharePoint.Client.Authentication
             {
                 // The interactive call runs on the thread pool. Blocking on it from a UI thread
                 // with a synchronization context therefore does not deadlock.
-                var _ = Task.Run(async () => await publicClient.AcquireTokenInteractive(scopes).ExecuteAsync());
-                result = _.ConfigureAwait(false).GetAwaiter().GetResult();
+                result = Task.Run(async () => await publicClient.AcquireTokenInteractive(scopes).ExecuteAsync())
+                    .ConfigureAwait(false).GetAwaiter().GetResult();
             }
-            string accessToken = result.AccessToken;
-            return accessToken;
+            return result.AccessToken;
         }
 
         public ClientContext GetAppOnlyAuthenticatedContext(string siteUrl, string appId, string appSecret, AzureEnvironment env)
