@@ -62,10 +62,8 @@ namespace AutoMate.Plugins.SharePoint.Client
                     if (!string.IsNullOrEmpty(list.Description))
                         kr.Description = list.Description;
 
-                    var created = list.Created;
                     kr.Created = list.Created.ToString();
 
-                    var id = list.Id;
                     kr.Id = list.Id.ToString();
 
                     if (!string.IsNullOrEmpty(list.ParentWebUrl))
@@ -1413,7 +1411,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                 userCreationInfo.Title = user.Title;
 
                 // Add User to the group
-                var smithUser = siteGroup.Users.Add(userCreationInfo);
+                siteGroup.Users.Add(userCreationInfo);
 
                 clientContext.ExecuteQuery();
 
@@ -1495,7 +1493,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                 roleDefinitionInfo.Order = role.Order;
                
 
-                var roleDefinition = web.RoleDefinitions.Add(roleDefinitionInfo);
+                web.RoleDefinitions.Add(roleDefinitionInfo);
                 clientContext.ExecuteQuery();
             }
         }
@@ -1557,12 +1555,12 @@ namespace AutoMate.Plugins.SharePoint.Client
                     if (!string.IsNullOrEmpty(permissionConstruct.LoginName))
                     {
                         var user = web.EnsureUser(permissionConstruct.LoginName);
-                        var roleAssignment = web.RoleAssignments.Add(user, roleBindCollection);
+                        web.RoleAssignments.Add(user, roleBindCollection);
                     }
                     else
                     {
                         var group = web.SiteGroups.GetById(permissionConstruct.GroupId);
-                        var roleAssignment = web.RoleAssignments.Add(group, roleBindCollection);
+                        web.RoleAssignments.Add(group, roleBindCollection);
                     }
                 }
                 else if (permissionConstruct.AddTo == Actions.PermissionObject.List)
@@ -1574,12 +1572,12 @@ namespace AutoMate.Plugins.SharePoint.Client
                     if (!string.IsNullOrEmpty(permissionConstruct.LoginName))
                     {
                         var user = web.EnsureUser(permissionConstruct.LoginName);
-                        var roleAssignment = list.RoleAssignments.Add(user, roleBindCollection);
+                        list.RoleAssignments.Add(user, roleBindCollection);
                     }
                     else
                     {
                         var group = web.SiteGroups.GetById(permissionConstruct.GroupId);
-                        var roleAssignment = list.RoleAssignments.Add(group, roleBindCollection);
+                        list.RoleAssignments.Add(group, roleBindCollection);
                     }
                 }
                 else if (permissionConstruct.AddTo == Actions.PermissionObject.ListItem)
@@ -1592,12 +1590,12 @@ namespace AutoMate.Plugins.SharePoint.Client
                     if (!string.IsNullOrEmpty(permissionConstruct.LoginName))
                     {
                         var user = web.EnsureUser(permissionConstruct.LoginName);
-                        var roleAssignment = item.RoleAssignments.Add(user, roleBindCollection);
+                        item.RoleAssignments.Add(user, roleBindCollection);
                     }
                     else
                     {
                         var group = web.SiteGroups.GetById(permissionConstruct.GroupId);
-                        var roleAssignment = item.RoleAssignments.Add(group, roleBindCollection);
+                        item.RoleAssignments.Add(group, roleBindCollection);
                     }
                 }
 
@@ -2231,8 +2229,7 @@ namespace AutoMate.Plugins.SharePoint.Client
             // Latest protocols for SSL/TLS
             ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
 
-            var isValid = IsValidSPUrl(siteUrl);
-            if (!isValid)
+            if (!IsValidSPUrl(siteUrl))
                 throw new ActivityException(Actions.SharePointError.ConnectionFailed, AutoMate.Resources.Plugins.SharePoint.R.ErrorSharePointEndpointNotFound);
 
             // OnlineSP
