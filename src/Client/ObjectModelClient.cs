@@ -1161,7 +1161,7 @@ namespace AutoMate.Plugins.SharePoint.Client
         }
         private int GetLanguage(string language)
         {
-            int lang = 1033;
+            int lang = (int)Actions.Languages.English;
             try
             {
                 var languageObj = (Actions.Languages)Enum.Parse(typeof(Actions.Languages), language);
@@ -1211,7 +1211,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                 var site = clientContext.Site;
                 clientContext.Load(site.RootWeb);
                 var rootWeb = site.RootWeb;
-                var templateCol = rootWeb.GetAvailableWebTemplates(1033, true);
+                var templateCol = rootWeb.GetAvailableWebTemplates((uint)Actions.Languages.English, true);
                 clientContext.Load(templateCol);          
                 clientContext.ExecuteQuery();
 
@@ -1231,7 +1231,7 @@ namespace AutoMate.Plugins.SharePoint.Client
                 var site = clientContext.Site;
                 clientContext.Load(site.RootWeb);
                 var rootWeb = site.RootWeb;
-                var templateCol = rootWeb.GetAvailableWebTemplates(1033, true);
+                var templateCol = rootWeb.GetAvailableWebTemplates((uint)Actions.Languages.English, true);
                 clientContext.Load(templateCol);              
                 clientContext.ExecuteQuery();
 
