@@ -43,7 +43,7 @@ namespace AutoMate.Plugins.SharePoint.Client
         #region ISharePointList methods
         public List<Datasets.ListDataset> GetLists()
         {
-            List<Datasets.ListDataset> krList = new List<Datasets.ListDataset>();
+            List<Datasets.ListDataset> listDatasets = new List<Datasets.ListDataset>();
             using (var clientContext = InvokeCreateClientContext())
             {
                 Web oWebsite = clientContext.Web;
@@ -54,36 +54,36 @@ namespace AutoMate.Plugins.SharePoint.Client
 
                 foreach (List list in lists)
                 {
-                    var kr = new Constructs.ListConstruct();
+                    var listConstruct = new Constructs.ListConstruct();
 
                     if (!string.IsNullOrEmpty(list.Title))
-                        kr.Title = list.Title;
+                        listConstruct.Title = list.Title;
 
                     if (!string.IsNullOrEmpty(list.Description))
-                        kr.Description = list.Description;
+                        listConstruct.Description = list.Description;
 
-                    kr.Created = list.Created.ToString();
+                    listConstruct.Created = list.Created.ToString();
 
-                    kr.Id = list.Id.ToString();
+                    listConstruct.Id = list.Id.ToString();
 
                     if (!string.IsNullOrEmpty(list.ParentWebUrl))
-                        kr.Parent = list.ParentWebUrl;
+                        listConstruct.Parent = list.ParentWebUrl;
 
-                    kr.BaseTemplate = list.BaseTemplate.ToString();
-                    kr.BaseType = list.BaseType.ToString();
+                    listConstruct.BaseTemplate = list.BaseTemplate.ToString();
+                    listConstruct.BaseType = list.BaseType.ToString();
 
-                    kr.Created = list.Created.ToString();
-                    kr.Modified = list.LastItemModifiedDate.ToString();
-                    kr.ItemCount = list.ItemCount.ToString();
+                    listConstruct.Created = list.Created.ToString();
+                    listConstruct.Modified = list.LastItemModifiedDate.ToString();
+                    listConstruct.ItemCount = list.ItemCount.ToString();
 
-                    krList.Add(kr);
+                    listDatasets.Add(listConstruct);
                 }
             }
-            return krList;
+            return listDatasets;
         }
         public List<string> GetListTitles(bool onlyDocumentLibrary)
         {
-            List<string> kr = new List<string>();
+            List<string> titles = new List<string>();
             using (var clientContext = InvokeCreateClientContext())
             {
                 Web oWebsite = clientContext.Web;
@@ -100,15 +100,15 @@ namespace AutoMate.Plugins.SharePoint.Client
                 foreach (var list in result)
                 {
                     if (!string.IsNullOrEmpty(list.Title))
-                        kr.Add(list.Title);
+                        titles.Add(list.Title);
                 }
             }
 
-            return kr;
+            return titles;
         }
         public List<ItemConstruct> GetConstructs(bool onlyDocumentLibrary)
         {
-            List<ItemConstruct> kr = new List<ItemConstruct>();
+            List<ItemConstruct> constructs = new List<ItemConstruct>();
             using (var clientContext = InvokeCreateClientContext())
             {
                 Web oWebsite = clientContext.Web;
@@ -129,16 +129,16 @@ namespace AutoMate.Plugins.SharePoint.Client
                     {
                         item.Name = list.Title;
                         item.Description = list.Description;
-                        kr.Add(item);
+                        constructs.Add(item);
                     }
                 }
             }
 
-            return kr;
+            return constructs;
         }
         public List<FieldConstruct> DescribeList(string title)
         {
-            List<FieldConstruct> kr = new List<FieldConstruct>();
+            List<FieldConstruct> columns = new List<FieldConstruct>();
             using (var clientContext = InvokeCreateClientContext())
             {
                 Web web = clientContext.Web;
@@ -150,20 +150,20 @@ namespace AutoMate.Plugins.SharePoint.Client
                 clientContext.ExecuteQuery();
                 foreach (var field in fields)
                 {
-                    var krField = new FieldConstruct();
-                    krField.InternalName = field.InternalName;
-                    krField.ColumnName = field.Title;
-                    krField.Type = field.TypeAsString;
-                    krField.Required = field.Required.ToString();
-                    kr.Add(krField);
+                    var column = new FieldConstruct();
+                    column.InternalName = field.InternalName;
+                    column.ColumnName = field.Title;
+                    column.Type = field.TypeAsString;
+                    column.Required = field.Required.ToString();
+                    columns.Add(column);
                 }
             }
 
-            return kr;
+            return columns;
         }
         public List<FieldConstruct> GetListColumns(string title)
         {
-            List<FieldConstruct> kr = new List<FieldConstruct>();
+            List<FieldConstruct> columns = new List<FieldConstruct>();
             using (var clientContext = InvokeCreateClientContext())
             {
                 Web oWebsite = clientContext.Web;
@@ -177,17 +177,17 @@ namespace AutoMate.Plugins.SharePoint.Client
                 {
                     if (!field.ReadOnlyField && !field.Hidden)
                     {
-                        var krField = new FieldConstruct();
-                        krField.InternalName = field.InternalName;
-                        krField.ColumnName = field.Title;
-                        krField.Type = field.TypeAsString;
-                        krField.Required = field.Required.ToString();
-                        kr.Add(krField);
+                        var column = new FieldConstruct();
+                        column.InternalName = field.InternalName;
+                        column.ColumnName = field.Title;
+                        column.Type = field.TypeAsString;
+                        column.Required = field.Required.ToString();
+                        columns.Add(column);
                     }
                 }
             }
 
-            return kr;
+            return columns;
         }
         public void CreateList(Constructs.ListConstruct spList)
         {
@@ -1260,14 +1260,14 @@ namespace AutoMate.Plugins.SharePoint.Client
                 keywordQuery.RowLimit = search.RowLimit;
                 keywordQuery.TrimDuplicates = search.TrimDuplicates;
                 var searchExecutor = new SearchExecutor(clientContext);
-                var ecr = searchExecutor.ExecuteQuery(keywordQuery);
+                var resultTables = searchExecutor.ExecuteQuery(keywordQuery);
 
                 clientContext.ExecuteQuery();
 
-                if (ecr != null && ecr.Value != null && ecr.Value.Count > 0)
+                if (resultTables != null && resultTables.Value != null && resultTables.Value.Count > 0)
                 {
                     //get result rows from the results
-                    foreach (System.Collections.Generic.IDictionary<string, object> resultRow in ecr.Value[0].ResultRows)
+                    foreach (System.Collections.Generic.IDictionary<string, object> resultRow in resultTables.Value[0].ResultRows)
                     {
                         var searchResult = new SearchResultConstruct();
                         searchResult.Author = GetSearchValue("Author", resultRow);
@@ -1425,18 +1425,18 @@ namespace AutoMate.Plugins.SharePoint.Client
                 var siteGroup = siteGroups.GetById(groupId);
                 if (!string.IsNullOrEmpty(user.LoginName))
                 {
-                    var smithUser = siteGroup.Users.GetByLoginName(user.LoginName);
-                    siteGroup.Users.Remove(smithUser);
+                    var groupUser = siteGroup.Users.GetByLoginName(user.LoginName);
+                    siteGroup.Users.Remove(groupUser);
                 }
                 else if (!string.IsNullOrEmpty(user.Email))
                 {
-                    var smithUser = siteGroup.Users.GetByEmail(user.Email);
-                    siteGroup.Users.Remove(smithUser);
+                    var groupUser = siteGroup.Users.GetByEmail(user.Email);
+                    siteGroup.Users.Remove(groupUser);
                 }
                 else if (!string.IsNullOrEmpty(user.Id))
                 {
-                    var smithUser = siteGroup.Users.GetById(Convert.ToInt32(user.Id));
-                    siteGroup.Users.Remove(smithUser);
+                    var groupUser = siteGroup.Users.GetById(Convert.ToInt32(user.Id));
+                    siteGroup.Users.Remove(groupUser);
                 }
 
                 clientContext.ExecuteQuery();
@@ -1671,18 +1671,18 @@ namespace AutoMate.Plugins.SharePoint.Client
                 var views = lists.Views;
                 clientContext.Load(views);
                 clientContext.ExecuteQuery();
-                foreach (var j in views)
+                foreach (var view in views)
                 {
                     var vw = new Datasets.ViewDataset();
-                    vw.Title = j.Title;
-                    vw.ID = j.Id.ToString();
-                    vw.IsDefaultView = j.DefaultView;
-                    vw.RowLimit = (int)j.RowLimit;
-                    vw.Scope = j.Scope.ToString();
-                    vw.ViewQuery = j.ViewQuery;
-                    vw.ViewType = j.ViewType.ToString();
+                    vw.Title = view.Title;
+                    vw.ID = view.Id.ToString();
+                    vw.IsDefaultView = view.DefaultView;
+                    vw.RowLimit = (int)view.RowLimit;
+                    vw.Scope = view.Scope.ToString();
+                    vw.ViewQuery = view.ViewQuery;
+                    vw.ViewType = view.ViewType.ToString();
 
-                    var viewFields = j.ViewFields;
+                    var viewFields = view.ViewFields;
                     clientContext.Load(viewFields);
                     clientContext.ExecuteQuery();
 
