@@ -636,8 +636,8 @@ namespace AutoMate.Plugins.SharePoint.Client
         {
             if (!filter.IsOlder)
                 return true;
-            int isOder = fileDate.CompareTo(filter.OlderDateTime);
-            if (isOder == 1)
+            int isOlder = fileDate.CompareTo(filter.OlderDateTime);
+            if (isOlder == 1)
                 return false;
 
             return true;
@@ -1363,8 +1363,8 @@ namespace AutoMate.Plugins.SharePoint.Client
                 var createdGroup = web.SiteGroups.Add(groupCreationInfo);
 
                 var roleDefinitionBindingCollection = new RoleDefinitionBindingCollection(clientContext);
-                var roleDefintion = web.RoleDefinitions.GetByName(group.RoleType);
-                roleDefinitionBindingCollection.Add(roleDefintion);
+                var roleDefinition = web.RoleDefinitions.GetByName(group.RoleType);
+                roleDefinitionBindingCollection.Add(roleDefinition);
 
                 web.RoleAssignments.Add(createdGroup, roleDefinitionBindingCollection);
 
@@ -1934,18 +1934,18 @@ namespace AutoMate.Plugins.SharePoint.Client
 
                     if (workflowType == Actions.WorkflowType.Site)
                     {
-                        var wfAccociations = cWeb.WorkflowAssociations;
-                        var wfAccociation = wfAccociations.GetByName(workflowName);
-                        clientContext.Load(wfAccociation);
+                        var wfAssociations = cWeb.WorkflowAssociations;
+                        var wfAssociation = wfAssociations.GetByName(workflowName);
+                        clientContext.Load(wfAssociation);
                         clientContext.ExecuteQuery();
 
-                        if (!HasAssociationId(wfAccociation))
+                        if (!HasAssociationId(wfAssociation))
                         {
                             throw new Exception("Workflow does not exist");
                         }
 
                         // 2010 Workflows
-                        clientResult = interopService.StartWorkflow(wfAccociation.Name, default(System.Guid), System.Guid.Empty, System.Guid.Empty, workflowParameters);
+                        clientResult = interopService.StartWorkflow(wfAssociation.Name, default(System.Guid), System.Guid.Empty, System.Guid.Empty, workflowParameters);
                         clientContext.ExecuteQuery();
                     }
                     else
@@ -1964,12 +1964,12 @@ namespace AutoMate.Plugins.SharePoint.Client
                                 uniqueId = (System.Guid)uniqueIdObj;
                         }
 
-                        var wfAccociations = cplist.WorkflowAssociations;
-                        var wfAccociation = wfAccociations.GetByName(workflowName);
-                        clientContext.Load(wfAccociation);
+                        var wfAssociations = cplist.WorkflowAssociations;
+                        var wfAssociation = wfAssociations.GetByName(workflowName);
+                        clientContext.Load(wfAssociation);
                         clientContext.ExecuteQuery();
 
-                        if (!HasAssociationId(wfAccociation))
+                        if (!HasAssociationId(wfAssociation))
                         {
                             throw new Exception("Workflow does not exist");
                         }
