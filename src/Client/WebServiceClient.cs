@@ -1207,10 +1207,10 @@ namespace AutoMate.Plugins.SharePoint.Client
         /// <summary>
         /// Establishes a connection to the specified SharePoint Site
         /// </summary>
-        /// <param name="sites">Spsite object which does the connection</param>
-        private void Connect(Spsite sites)
+        /// <param name="site">Spsite object which does the connection</param>
+        private void Connect(Spsite site)
         {
-            sites.URL = sharePointServer.SiteURL;
+            site.URL = sharePointServer.SiteURL;
             if (!String.IsNullOrEmpty(sharePointServer.AuthenticationMode) &&
                 !sharePointServer.AuthenticationMode.StartsWith("auth"))
             {
@@ -1220,10 +1220,10 @@ namespace AutoMate.Plugins.SharePoint.Client
                 sharePointServer.AuthenticationMode = "auth" + sharePointServer.AuthenticationMode;
             }
             // authNtlm is passed to StringToEnum as the fallback scheme.
-            sites.AuthScheme = sharePointServer.AuthenticationMode.StringToEnum<SpsiteAuthSchemes>
+            site.AuthScheme = sharePointServer.AuthenticationMode.StringToEnum<SpsiteAuthSchemes>
                 (SpsiteAuthSchemes.authNtlm);
-            sites.User = sharePointServer.DomainName + Path.DirectorySeparatorChar + sharePointServer.Username;
-            sites.Password = sharePointServer.Password;
+            site.User = sharePointServer.DomainName + Path.DirectorySeparatorChar + sharePointServer.Username;
+            site.Password = sharePointServer.Password;
 
             // A proxy is set only when a server name is given. Its port and credentials are copied
             // as they are.
@@ -1234,18 +1234,18 @@ namespace AutoMate.Plugins.SharePoint.Client
                 proxy.Port = sharePointServer.Proxy.Port;
                 proxy.User = sharePointServer.Proxy.Username;
                 proxy.Password = sharePointServer.Proxy.Password;
-                sites.Proxy = proxy;
+                site.Proxy = proxy;
             }
 
-            sites.Timeout = sharePointServer.Timeout;
+            site.Timeout = sharePointServer.Timeout;
 
             // The client certificate is set only when the setting is non-empty.
             if (!String.IsNullOrEmpty(sharePointServer.Certificate))
-                sites.SSLCert = new Certificate(sharePointServer.Certificate);
+                site.SSLCert = new Certificate(sharePointServer.Certificate);
 
             // The component here is always newly created, so this handler is attached once per
             // component.
-            sites.OnSSLServerAuthentication += new Spsite.OnSSLServerAuthenticationHandler(sites_OnSSLServerAuthentication);
+            site.OnSSLServerAuthentication += new Spsite.OnSSLServerAuthenticationHandler(site_OnSSLServerAuthentication);
         }
 
         /// <summary>
@@ -1331,7 +1331,7 @@ namespace AutoMate.Plugins.SharePoint.Client
             }
         }
 
-        void sites_OnSSLServerAuthentication(object sender, SpsiteSSLServerAuthenticationEventArgs e)
+        void site_OnSSLServerAuthentication(object sender, SpsiteSSLServerAuthenticationEventArgs e)
         {
             if (sharePointServer.IgnoreServerCertificate)
             {
@@ -1469,14 +1469,14 @@ namespace AutoMate.Plugins.SharePoint.Client
             // "/sites/team/lib/a.txt" resolve the same way.
             string newUrl = fullUrl.StartsWith(System.IO.Path.AltDirectorySeparatorChar.ToString()) ?
             rootUrl + fullUrl : rootUrl + System.IO.Path.AltDirectorySeparatorChar + fullUrl;
-            string newdLibraryAndDocName = newUrl.Replace(siteUrl + System.IO.Path.AltDirectorySeparatorChar,
+            string libraryAndDocName = newUrl.Replace(siteUrl + System.IO.Path.AltDirectorySeparatorChar,
                 string.Empty);
             // Only the last slash splits the path, so nested folders stay in the title. Example:
             // "lib/sub/a.txt" gives title "lib/sub" and name "a.txt".
-            int index = newdLibraryAndDocName.LastIndexOf(System.IO.Path.AltDirectorySeparatorChar);
+            int index = libraryAndDocName.LastIndexOf(System.IO.Path.AltDirectorySeparatorChar);
             if (index > 0)
             {
-                title = newdLibraryAndDocName.Substring(0, index);
+                title = libraryAndDocName.Substring(0, index);
                 documentName = Path.GetFileName(serverRelativeUrl);
             }
         }
