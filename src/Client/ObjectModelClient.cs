@@ -24,7 +24,7 @@ namespace AutoMate.Plugins.SharePoint.Client
         private readonly Constructs.ServerConstruct _sharePointServer;
         #endregion
 
-        #region construstors
+        #region constructors
         public ObjectModelClient(Constructs.ServerConstruct sharePointServer)
         {
             _sharePointServer = sharePointServer ?? throw new System.ArgumentNullException(nameof(sharePointServer));

@@ -78,7 +78,7 @@ namespace AutoMate.Plugins.SharePoint.Client
             using (Spsite spSite = new Spsite(License))
             {
                 Connect(spSite);
-                // Klear list
+                // Clear list
                 lists.Clear();
                 // The component is created fresh in every method, so the handler runs only for
                 // this ListLists call. The handler appends into the shared lists field.
@@ -100,7 +100,7 @@ namespace AutoMate.Plugins.SharePoint.Client
             using (Spsite spSite = new Spsite(License))
             {
                 Connect(spSite);
-                // Klear list
+                // Clear list
                 listTitles.Clear();
 
                 // All lists raise OnList. Libraries only raise OnDocumentLibrary. Titles are
@@ -124,7 +124,7 @@ namespace AutoMate.Plugins.SharePoint.Client
             using (Spsite spSite = new Spsite(License))
             {
                 Connect(spSite);
-                // Klear list
+                // Clear list
                 items.Clear();
 
                 // Either branch fills the shared items list with names and descriptions only.
@@ -187,7 +187,7 @@ namespace AutoMate.Plugins.SharePoint.Client
             using (Spsite spSite = new Spsite(License))
             {
                 Connect(spSite);
-                // Klear field list
+                // Clear field list
                 fields.Clear();
                 spSite.OnColumn += new Spsite.OnColumnHandler(site_OnColumn);
                 spSite.DescribeList(title);
@@ -202,7 +202,7 @@ namespace AutoMate.Plugins.SharePoint.Client
             using (Spsite spSite = new Spsite(License))
             {
                 Connect(spSite);
-                // Klear field list
+                // Clear field list
                 fields.Clear();
                 spSite.DescribeList(title);
                 // The raw SOAP response of DescribeList is parsed here instead of using column
