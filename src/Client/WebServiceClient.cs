@@ -540,12 +540,12 @@ namespace AutoMate.Plugins.SharePoint.Client
                         List<string> values = new List<string>();
                         foreach (string colName in dCols.Keys)
                         {
-                            string data2 = string.Empty;
+                            string cellValue = string.Empty;
                             // A row that lacks a column gets null in that cell, because
                             // TryGetValue sets its out value to the default when the key is
                             // missing.
-                            data.TryGetValue(colName, out data2);
-                            values.Add(data2);
+                            data.TryGetValue(colName, out cellValue);
+                            values.Add(cellValue);
                         }
 
                         destinationDataset.Rows.Add(destinationDataset.CreateRow(values.ToArray()));
@@ -766,11 +766,11 @@ namespace AutoMate.Plugins.SharePoint.Client
 
                 if (!String.IsNullOrWhiteSpace(subFolderPath))
                 {
-                    string title2 = string.Empty;
+                    string libraryTitle = string.Empty;
                     string documentName = string.Empty;
-                    this.GetTitleandDocumentName(subFolderPath, out title2, out documentName);
+                    this.GetTitleandDocumentName(subFolderPath, out libraryTitle, out documentName);
                     // The subfolder is built from the parsed title and name, joined with a slash.
-                    spdata.Config(string.Format("Subfolder={0}{1}{2}", title2, Path.AltDirectorySeparatorChar, documentName));
+                    spdata.Config(string.Format("Subfolder={0}{1}{2}", libraryTitle, Path.AltDirectorySeparatorChar, documentName));
                 }
 
                 spdata.OnDocument += new Spdocuments.OnDocumentHandler(documents_OnItem);
