@@ -654,7 +654,7 @@ namespace AutoMate.Plugins.SharePoint.Client
             return false;
         }
 
-        private static Regex GetRegexFromExpression(string expr)
+        internal static Regex GetRegexFromExpression(string expr)
         {
             if (expr is null) return null;
             string pattern = Regex.Escape(expr);

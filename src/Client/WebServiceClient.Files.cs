@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using System.Text.RegularExpressions;
 using AutoMate.Utilities.v11.Filter;
 using nsoftware.InSP;
 using AutoMate.Utilities.v11;
@@ -198,8 +197,7 @@ namespace AutoMate.Plugins.SharePoint.Client
         /// </summary>
         private static bool IsMaskMatch(string name, string mask)
         {
-            return !String.IsNullOrWhiteSpace(mask) && Regex.IsMatch(name,
-                "^" + Regex.Escape(mask).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            return !String.IsNullOrWhiteSpace(mask) && ObjectModelClient.GetRegexFromExpression(mask).IsMatch(name);
         }
 
         #endregion
